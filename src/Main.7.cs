@@ -124,7 +124,7 @@ namespace FenviRa
                             break;
                         }                    
                         LoadDBs();
-                        Settings();
+                        findStateCMD();
                         BuildMenuItems();                     
                         break;
                     }

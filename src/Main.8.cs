@@ -14,7 +14,6 @@ using System.Windows.Forms.DataVisualization;
 using System.Windows.Forms.DataVisualization.Charting;
 using Microsoft.Win32;
 using System.Drawing.Printing;
-using Windows.UI.Notifications;
 
 namespace FenviRa
 {
@@ -319,6 +318,19 @@ namespace FenviRa
                     ((Form_Table)Form_table[format]).dataGridView1.Columns[5].Visible = false;
             }
             setSWKeyToolStripMenuItem.Image = null;
+        }
+        /// <summary>
+        /// This machine's UUID as WMI reports it; SW keys and parameter files carry it.
+        /// </summary>
+        public string getUUID()
+        {
+            string uuid = "";
+            System.Management.ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher("SELECT UUID FROM Win32_ComputerSystemProduct");
+            foreach (System.Management.ManagementBaseObject mo in searcher.Get())
+            {
+                uuid = mo["UUID"].ToString();
+            }
+            return uuid;
         }
         /// <summary>
         /// Each key line is encoded with its own line index. loadSWkey decodes with the same index,

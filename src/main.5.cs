@@ -8,8 +8,6 @@ using System.Reflection;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Drawing;
 using Windows.Storage.Streams;
-using Windows.Security.Cryptography.Core;
-using Windows.Security.Cryptography;
 
 namespace FenviRa
 {
