@@ -668,6 +668,7 @@ namespace FenviRa
             // 
             // toolStripStatusLabelConnection
             // 
+            this.toolStripStatusLabelConnection.Image = global::FenviRa.Properties.Resources.cross;
             this.toolStripStatusLabelConnection.Name = "toolStripStatusLabelConnection";
             this.toolStripStatusLabelConnection.Text = "Offline";
             this.toolStripStatusLabelConnection.Margin = new System.Windows.Forms.Padding(0, 3, 20, 2);
