@@ -290,6 +290,7 @@ namespace FenviRa
             // 
             // sWKeyActiveToolStripMenuItem
             // 
+            this.sWKeyActiveToolStripMenuItem.Enabled = false;
             this.sWKeyActiveToolStripMenuItem.Name = "sWKeyActiveToolStripMenuItem";
             this.sWKeyActiveToolStripMenuItem.Text = "SW key active";
             this.sWKeyActiveToolStripMenuItem.Click += new System.EventHandler(this.sWKeyActiveToolStripMenuItem_Click);
