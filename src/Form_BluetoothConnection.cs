@@ -810,7 +810,9 @@ namespace FenviRa
             // Bytes left in the buffer from earlier frames are cut off here by the frame length.
             substring = str.Substring(0, (length + 9));
 
-            Program.main.DataRX(substring);
+            // DataRX changes the grids and labels; Mono's controls may only be changed on the UI
+            // thread, and this one is the link's.
+            Program.main.Invoke(new MethodInvoker(() => Program.main.DataRX(substring)));
         }
 
         public async void WriteCharacteristic(string cmd)

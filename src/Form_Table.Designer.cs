@@ -63,6 +63,6 @@ namespace FenviRa
             this.Resize += new System.EventHandler(this.Form_Table_Resize);
         }
 
-        public System.Windows.Forms.DataGridView dataGridView1;
+        public DataGridViewDoubleBuffered dataGridView1;
     }
 }

@@ -463,6 +463,13 @@ namespace FenviRa
             if (dataGridView1.Columns[6].Visible && dataGridView1.Columns[7].Visible) update_gui_EN(true);
         }
 
+        // Mono raises Load again whenever the window is made anew (a border style change does
+        // that, e.g. on moving into a tab); .NET raises it once, and Form_Table_Load builds the grid.
+        protected override void OnLoad(EventArgs e)
+        {
+            if (!InitCompleted) base.OnLoad(e);
+        }
+
         private void Form_Table_Load(object sender, EventArgs e)
         {
             string dropdown = "";

@@ -1092,13 +1092,14 @@ namespace FenviRa
             TabControl tc = (TabControl)sender;
             Point p = e.Location;
             int _tabWidth = 0;
-            _tabWidth = this.tabControl_Containter.GetTabRect(tc.SelectedIndex).Width - (_imgHitArea.X);
-            Rectangle r = tabControl_Containter.GetTabRect(tc.SelectedIndex);
-            r.Offset(_tabWidth, _imgHitArea.Y);
-            r.Width = 16;
-            r.Height = 16;
+            // With no tab there is no tab rectangle (GetTabRect(-1) throws).
             if (tabControl_Containter.SelectedIndex > -1)
             {
+                _tabWidth = this.tabControl_Containter.GetTabRect(tc.SelectedIndex).Width - (_imgHitArea.X);
+                Rectangle r = tabControl_Containter.GetTabRect(tc.SelectedIndex);
+                r.Offset(_tabWidth, _imgHitArea.Y);
+                r.Width = 16;
+                r.Height = 16;
                 if (r.Contains(p))
                 {
                     TabPage tp = tc.TabPages[tc.SelectedIndex];

@@ -152,7 +152,8 @@ namespace FenviRa
                 }
                 else
                 {
-                    if (crc_found)
+                    // The file's own crc line is the twelfth header line.
+                    if (crcInFile)
                     {
                         loadData = new string[loadData_raw.Length - 12];
                     }

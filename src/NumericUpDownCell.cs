@@ -183,6 +183,9 @@ namespace FenviRa
         public void PrepareEditingControlForEdit(bool selectAll)
         {
             if (selectAll) Select(0, Text.Length);
+            // Typing goes into the editor, as on .NET: Mono keeps the focus on the grid, whose
+            // KeyUp would then answer the first typed key instead of Enter (Form_Table).
+            Focus();
         }
     }
 }

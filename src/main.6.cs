@@ -130,7 +130,9 @@ namespace FenviRa
         {
             try
             {
-                if (f.InvokeRequired)
+                // Main's thread, not f's: a form without a handle answers false on Mono (.NET asks
+                // its parent), and Show would then create its window on the calling thread.
+                if (InvokeRequired)
                 {
                     FormShowCallback d = new FormShowCallback(Form_Show);
                     Invoke(d, new object[] { f });

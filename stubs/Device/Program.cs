@@ -1,6 +1,8 @@
 // Stands in for the exciter control unit: answers the unit's protocol (ESC, SID, 4 hex chars
 // LEN, payload, 2 hex chars CS) over TCP on 127.0.0.1:<port>, one client at a time, from a memory
 // loaded from a parameter file. Usage: mono Device.exe <port> <file.par>
+// Lines "address=value" on a redirected stdin (a pipe or fifo) set values as the unit itself would,
+// e.g. "6107=FFFF0000" (set mode requested) or "6101=01000E10" (a new measurement).
 
 using System;
 using System.Collections.Generic;
@@ -10,6 +12,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 
 namespace Device
 {
@@ -38,6 +41,12 @@ namespace Device
             TcpListener listener = new TcpListener(IPAddress.Loopback, int.Parse(args[0]));
             listener.Start();
             Print("listening on 127.0.0.1:" + args[0] + ", " + memory.Count + " values");
+            if (Console.IsInputRedirected)
+            {
+                Thread input = new Thread(ReadInput);
+                input.IsBackground = true;
+                input.Start();
+            }
             while (true)
             {
                 using (TcpClient client = listener.AcceptTcpClient())
@@ -78,6 +87,23 @@ namespace Device
             }
         }
 
+        /// <summary>
+        /// Applies "address=value" lines from stdin to the memory.
+        /// </summary>
+        private static void ReadInput()
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                int equals = line.IndexOf('=');
+                if (equals <= 0)
+                    continue;
+                lock (memory)
+                    memory[line.Substring(0, equals).Trim().ToUpperInvariant()] = line.Substring(equals + 1).Trim();
+                Print("set " + line.Trim());
+            }
+        }
+
         private static void Serve(NetworkStream stream)
         {
             string pending = "";
@@ -92,7 +118,9 @@ namespace Device
                     // Several frames may come in one write; each is cut off by its length.
                     while ((frame = TakeFrame(ref pending)) != null)
                     {
-                        string answer = Answer(frame);
+                        string answer;
+                        lock (memory)
+                            answer = Answer(frame);
                         Print(frame.Substring(1) + " -> " + (answer == null ? "(bad frame, no answer)" : answer.Substring(1)));
                         if (answer != null)
                         {

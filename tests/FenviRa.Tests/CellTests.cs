@@ -1,0 +1,138 @@
+using System;
+using System.Drawing;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace FenviRa.Tests
+{
+    /// <summary>The grid cells as Form_Table fills them from the sample .par, offline.</summary>
+    [Collection("App")]
+    public class CellTests : IDisposable
+    {
+        readonly App app;
+        readonly DatabaseTests db;
+
+        public CellTests(App app) { this.app = app; db = new DatabaseTests(app); }
+
+        public void Dispose() { db.Dispose(); }
+
+        const BindingFlags Hidden = BindingFlags.Instance | BindingFlags.NonPublic;
+
+        /// <summary>
+        /// Types a number into a row's NumericUpDown and presses Enter: the form ends the edit on
+        /// the key press and the grid gets the key release. Returns the question asked, if any.
+        /// </summary>
+        internal static string Type(App app, string name, int row, decimal value, DialogResult answer = DialogResult.None)
+        {
+            Form_Table table = DatabaseTests.Table(app, name);
+            DataGridView grid = table.dataGridView1;
+            app.Ui(() =>
+            {
+                grid.CurrentCell = grid[1, row];
+                NumericUpDownEditingControl editor = (NumericUpDownEditingControl)grid.EditingControl;
+                Assert.True(editor.Focused);
+                editor.Text = value.ToString(CultureInfo.InvariantCulture);
+                typeof(Form_Table).GetMethod("ProcessCmdKey", Hidden).Invoke(table, new object[] { new Message(), Keys.Enter });
+            });
+            App.Main.BeginInvoke(new Action(() => typeof(DataGridView).GetMethod("OnKeyUp", Hidden).Invoke(grid, new object[] { new KeyEventArgs(Keys.Enter) })));
+            if (answer != DialogResult.None) return app.Answer(answer);
+            app.Ui(() => { });
+            return app.AnswerAll(500).SingleOrDefault();
+        }
+
+        Form_Table Open(string table)
+        {
+            DatabaseTests.Load(app, App.Par);
+            app.View(table);
+            return DatabaseTests.Table(app, table);
+        }
+
+        [Fact]
+        public void EachControlTypeIsFilledAsTheCallersExpect()
+        {
+            Form_Table settings = Open("xNastaveni");
+            app.Ui(() =>
+            {
+                DataGridView grid = settings.dataGridView1;
+                // A cell put in place replaces the one there: every row keeps its eight columns.
+                Assert.All(grid.Rows.Cast<DataGridViewRow>(), r => Assert.Equal(8, r.Cells.Count));
+                Assert.IsType<NumericUpDownCell>(grid[1, 0]);
+                Assert.Equal("400.0", DatabaseTests.Shown(settings, 0));
+                Assert.Equal("20.00", DatabaseTests.Shown(settings, 4));
+                grid.CurrentCell = grid[1, 4];
+                NumericUpDownEditingControl editor = (NumericUpDownEditingControl)grid.EditingControl;
+                Assert.Equal(2, editor.DecimalPlaces);
+                Assert.Equal(20.00m, editor.Value);
+                grid.CurrentCell = grid[0, 0];
+
+                DataGridViewComboBoxCell combo = Assert.IsType<DataGridViewComboBoxCell>(grid[1, 1]);
+                Assert.Equal(new object[] { "Voltage", "Current", "Power factor" }, combo.Items.Cast<object>());
+                Assert.Equal("Current", combo.Value);
+                Assert.Equal(true, Assert.IsType<DataGridViewCheckBoxCell>(grid[1, 2]).Value);
+                Assert.Equal(false, Assert.IsType<DataGridViewCheckBoxCell>(grid[1, 3]).Value);
+            });
+
+            Form_Table measured = Open("xMereni");
+            app.Ui(() =>
+            {
+                DataGridView grid = measured.dataGridView1;
+                Assert.IsType<TextAndImageCell>(grid[1, 3]);
+                Assert.Equal("65.0", DatabaseTests.Shown(measured, 3));
+                Assert.Equal(true, Assert.IsType<CheckBoxAndImageCell>(grid[1, 4]).Value);
+                TextAndLabelCell power = Assert.IsType<TextAndLabelCell>(grid[1, 9]);
+                Assert.Equal("200", power.FormattedValue);
+                DataGridViewDisableButtonCell reset = Assert.IsType<DataGridViewDisableButtonCell>(grid[1, 11]);
+                Assert.True(reset.Enabled);
+                Assert.Equal("Reset", reset.Value);
+            });
+        }
+
+        [Fact]
+        public void NumberTypedIntoTheEditorIsSentAsTheRawValue()
+        {
+            App.Setting("ConfirmChange", false);
+            Open("xNastaveni");
+            Assert.Null(Type(app, "xNastaveni", 4, 25.5m));
+            // 25.50 A / 0.01 = 2550 = 09F6, the status kept.
+            Assert.Contains("6304010009F6", DatabaseTests.Field<string[]>("loadData"));
+            app.Ui(() =>
+            {
+                Form_Table table = DatabaseTests.Table(app, "xNastaveni");
+                Assert.Equal("25.50", DatabaseTests.Shown(table, 4));
+                Assert.Equal(Color.DodgerBlue, table.dataGridView1[1, 4].Style.ForeColor);
+            });
+        }
+
+        [Fact]
+        public void ButtonIsGreyUnlessFFFFAndADisabledOneIgnoresAClick()
+        {
+            App.Setting("ConfirmChange", true);
+            Form_Table table = Open("xMereni");
+            DataGridView grid = table.dataGridView1;
+            Action click = () =>
+            {
+                Rectangle cell = grid.GetCellDisplayRectangle(1, 11, false);
+                App.Call(table, "dataGridView1_CellMouseDown", grid,
+                    new DataGridViewCellMouseEventArgs(1, 11, cell.Width / 2, cell.Height / 2, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+            };
+            app.Ui(() =>
+            {
+                App.Call(table, "insertButton", 11, "0000");
+                Assert.False(((DataGridViewDisableButtonCell)grid[1, 11]).Enabled);
+                click();
+            });
+            Assert.Empty(app.AnswerAll(500));
+
+            app.Ui(() =>
+            {
+                App.Call(table, "insertButton", 11, "FFFF");
+                Assert.True(((DataGridViewDisableButtonCell)grid[1, 11]).Enabled);
+            });
+            App.Main.BeginInvoke(click);
+            Assert.Equal("Change value?", app.Answer(DialogResult.No));
+        }
+    }
+}
