@@ -11,7 +11,8 @@ namespace FenviRa
         public Form_About()
         {
             InitializeComponent();
-            label_version.Text = "Version " + Application.ProductVersion;
+            // The SDK appends "+<commit>" to the product version; the program shows the version itself.
+            label_version.Text = "Version " + Application.ProductVersion.Split('+')[0];
         }
     }
 }

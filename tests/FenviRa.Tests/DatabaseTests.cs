@@ -82,7 +82,7 @@ namespace FenviRa.Tests
         public void WrongChecksumWarnsUnknownVersionAndMissingSectionsAreRefused()
         {
             List<string> texts = Load(app, Par("crc=177C", "crc=1234"));
-            Assert.Equal(new[] { "Parameters loaded successfully!", "Invalid checksum value!\nParameters may be corrupted." }, texts.OrderBy(t => t));
+            Assert.Equal(new[] { "Invalid checksum value!\nParameters may be corrupted.", "Parameters loaded successfully!" }, texts.OrderBy(t => t, StringComparer.Ordinal));
 
             string header = string.Join(Environment.NewLine, File.ReadLines(App.Par).Take(5));
             Assert.Equal(new[] { "The file is corrupted!" }, Load(app, Par(File.ReadAllText(App.Par), header)));

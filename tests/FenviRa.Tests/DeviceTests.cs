@@ -25,8 +25,8 @@ namespace FenviRa.Tests
 
         public void Dispose()
         {
-            if (Text("toolStripStatusLabelConnection") == "Bluetooth") Disconnect();
-            if (device != null) device.Dispose();
+            try { if (Text("toolStripStatusLabelConnection") == "Bluetooth") Disconnect(); }
+            finally { if (device != null) device.Dispose(); }
             foreach (Form form in app.Ui(() => Field<Form[]>("Form_table").Where(f => f != null).ToArray())) app.Ui(() => form.Close());
             App.Setting("BT_last_device", "");
             App.Setting("last_protocol", 0);
@@ -195,6 +195,8 @@ namespace FenviRa.Tests
         public void SetModeRequestShowsTheButtonAndYesLeavesIt()
         {
             Connect(Par("07=01000000", "07=FFFF0000"));
+            // The set-mode row (code 8) is read with the window that holds it.
+            app.View("xMereni");
             Button button = Field<Button>("button_mode");
             App.Until(() => app.Ui(() => button.Visible));
             app.Ui(() =>
@@ -208,6 +210,7 @@ namespace FenviRa.Tests
             // The unit clears 6107 and the button stays hidden.
             System.Threading.Thread.Sleep(1000);
             Assert.False(app.Ui(() => button.Visible));
+            app.View("xMereni");
         }
 
         [Fact]
@@ -304,12 +307,12 @@ namespace FenviRa.Tests
             Func<int, string> cell = column => app.Ui(() => (string)table.dataGridView1[column, 0].FormattedValue);
             app.Click("zobrazitToolStripMenuItem_Click");
             App.Until(() => cell(7) == "400.0");
+            App.Until(() => app.Ui(() => table.dataGridView1[6, 0].Style.BackColor == Color.Yellow && table.dataGridView1[7, 0].Style.BackColor == Color.Yellow));
             app.Ui(() =>
             {
                 Assert.True(table.dataGridView1.Columns[6].Visible && table.dataGridView1.Columns[7].Visible);
-                Assert.Equal("400.0", cell(6));
-                Assert.Equal(Color.Yellow, table.dataGridView1[6, 0].Style.BackColor);
-                Assert.Equal(Color.Yellow, table.dataGridView1[7, 0].Style.BackColor);
+                Assert.Equal("400.0", table.dataGridView1[6, 0].FormattedValue);
+                Assert.Equal("20.00", table.dataGridView1[6, 4].FormattedValue);
                 Assert.NotEqual(Color.Yellow, table.dataGridView1[6, 4].Style.BackColor);
             });
             // An upload start makes the unit back its values up; Update reads them again.
