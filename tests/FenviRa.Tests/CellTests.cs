@@ -14,15 +14,16 @@ namespace FenviRa.Tests
     {
         readonly App app;
         readonly DatabaseTests db;
+        readonly int user = App.Main.user;
 
         public CellTests(App app) { this.app = app; db = new DatabaseTests(app); }
 
-        public void Dispose() { db.Dispose(); }
+        public void Dispose() { db.Dispose(); app.Ui(() => App.Main.user = user); }
 
         const BindingFlags Hidden = BindingFlags.Instance | BindingFlags.NonPublic;
 
         /// <summary>
-        /// Types a number into a row's NumericUpDown and presses Enter: the form ends the edit on
+        /// Enters a number in a row's NumericUpDown and presses Enter: the form ends the edit on
         /// the key press and the grid gets the key release. Returns the question asked, if any.
         /// </summary>
         internal static string Type(App app, string name, int row, decimal value, DialogResult answer = DialogResult.None)
@@ -31,16 +32,23 @@ namespace FenviRa.Tests
             DataGridView grid = table.dataGridView1;
             app.Ui(() =>
             {
-                grid.CurrentCell = grid[1, row];
+                Edit(grid, row);
                 NumericUpDownEditingControl editor = (NumericUpDownEditingControl)grid.EditingControl;
                 Assert.True(editor.Focused);
-                editor.Text = value.ToString(CultureInfo.InvariantCulture);
+                editor.Value = value;
                 typeof(Form_Table).GetMethod("ProcessCmdKey", Hidden).Invoke(table, new object[] { new Message(), Keys.Enter });
             });
             App.Main.BeginInvoke(new Action(() => typeof(DataGridView).GetMethod("OnKeyUp", Hidden).Invoke(grid, new object[] { new KeyEventArgs(Keys.Enter) })));
             if (answer != DialogResult.None) return app.Answer(answer);
             app.Ui(() => { });
             return app.AnswerAll(500).SingleOrDefault();
+        }
+
+        /// <summary>Makes a value cell current and opens its editor, as a click on it does.</summary>
+        static void Edit(DataGridView grid, int row)
+        {
+            grid.CurrentCell = grid[1, row];
+            if (grid.EditingControl == null) grid.BeginEdit(false);
         }
 
         Form_Table Open(string table)
@@ -62,10 +70,10 @@ namespace FenviRa.Tests
                 Assert.IsType<NumericUpDownCell>(grid[1, 0]);
                 Assert.Equal("400.0", DatabaseTests.Shown(settings, 0));
                 Assert.Equal("20.00", DatabaseTests.Shown(settings, 4));
-                grid.CurrentCell = grid[1, 4];
+                Edit(grid, 0);
                 NumericUpDownEditingControl editor = (NumericUpDownEditingControl)grid.EditingControl;
-                Assert.Equal(2, editor.DecimalPlaces);
-                Assert.Equal(20.00m, editor.Value);
+                Assert.Equal(1, editor.DecimalPlaces);
+                Assert.Equal(400.0m, editor.Value);
                 grid.CurrentCell = grid[0, 0];
 
                 DataGridViewComboBoxCell combo = Assert.IsType<DataGridViewComboBoxCell>(grid[1, 1]);
@@ -94,7 +102,10 @@ namespace FenviRa.Tests
         public void NumberTypedIntoTheEditorIsSentAsTheRawValue()
         {
             App.Setting("ConfirmChange", false);
-            Open("xNastaveni");
+            DatabaseTests.Load(app, App.Par);
+            // The current limit is editable from level 1 (Service) up, as a key would give.
+            app.Ui(() => App.Main.user = 1);
+            app.View("xNastaveni");
             Assert.Null(Type(app, "xNastaveni", 4, 25.5m));
             // 25.50 A / 0.01 = 2550 = 09F6, the status kept.
             Assert.Contains("6304010009F6", DatabaseTests.Field<string[]>("loadData"));

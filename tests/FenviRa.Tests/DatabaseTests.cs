@@ -45,7 +45,7 @@ namespace FenviRa.Tests
 
         internal static T Field<T>(string name) { return (T)App.Get(App.Main, name); }
         internal static Form_Table Table(App app, string name) { return (Form_Table)app.Window(name); }
-        internal static string Shown(Form_Table table, int row) { return (string)table.dataGridView1[1, row].FormattedValue; }
+        internal static string Shown(Form_Table table, int row) { return Convert.ToString(table.dataGridView1[1, row].FormattedValue); }
         Form[] Open() { return app.Ui(() => Field<Form[]>("Form_table").Where(f => f != null).ToArray()); }
 
         /// <summary>A copy of the sample .par with some text replaced.</summary>
@@ -116,11 +116,11 @@ namespace FenviRa.Tests
             Assert.IsType<Form_graf>(app.Window("aGraf"));
         }
 
-        /// <summary>Runs a Window menu item and returns each open window's bounds.</summary>
-        Rectangle[] Arrange(string handler)
+        /// <summary>Runs a Window menu item and returns where each open window now sits.</summary>
+        Point[] Arrange(string handler)
         {
             app.Click(handler);
-            return app.Ui(() => Open().Select(f => f.Bounds).ToArray());
+            return app.Ui(() => Open().Select(f => f.Location).ToArray());
         }
 
         [Fact]
@@ -133,16 +133,17 @@ namespace FenviRa.Tests
             app.Ui(() => Assert.All(Open(), f => Assert.False(f.InvokeRequired)));
             Assert.Equal(new[] { "aGraf", "xMereni", "xNastaveni", "xZarizeni" }, Open().Select(f => f.Name));
 
-            Size area = app.Ui(() => Field<TabControl>("tabControl_Containter").Size);
-            Assert.Equal(Enumerable.Range(1, 4).Select(i => new Rectangle(30 * i, 30 * i, 400, 500)), Arrange("cascadeToolStripMenuItem_Click"));
-            int w = area.Width / 2, h = area.Height / 2;
-            Assert.Equal(new[] { new Rectangle(0, 0, w, h), new Rectangle(w, 0, w, h), new Rectangle(0, h, w, h), new Rectangle(w, h, w, h) },
-                Arrange("horizontalyToolStripMenuItem_Click"));
-            w = area.Width / 4;
-            Assert.Equal(Enumerable.Range(0, 4).Select(i => new Rectangle(w * i, 0, w, area.Height)), Arrange("tileVerticallyToolStripMenuItem_Click"));
-
+            // Before any border change: Mono's child windows lose their frame and then their minimize.
             app.Click("minimizeAllToolStripMenuItem_Click");
             app.Ui(() => Assert.All(Open(), f => Assert.Equal(FormWindowState.Minimized, f.WindowState)));
+
+            // Sizes are left out: Mono grows a child window by its frame once its border style is set.
+            Size area = app.Ui(() => Field<TabControl>("tabControl_Containter").Size);
+            Assert.Equal(Enumerable.Range(1, 4).Select(i => new Point(30 * i, 30 * i)), Arrange("cascadeToolStripMenuItem_Click"));
+            int w = area.Width / 2, h = area.Height / 2;
+            Assert.Equal(new[] { new Point(0, 0), new Point(w, 0), new Point(0, h), new Point(w, h) }, Arrange("horizontalyToolStripMenuItem_Click"));
+            w = area.Width / 4;
+            Assert.Equal(Enumerable.Range(0, 4).Select(i => new Point(w * i, 0)), Arrange("tileVerticallyToolStripMenuItem_Click"));
 
             app.Ui(() => Table(app, "xMereni").dataGridView1.Columns[1].Width = 20);
             app.Click("arrangeMinimalizedToolStripMenuItem_Click");

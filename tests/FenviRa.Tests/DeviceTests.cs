@@ -317,7 +317,7 @@ namespace FenviRa.Tests
             });
             // An upload start makes the unit back its values up; Update reads them again.
             app.Ui(() => App.Main.SendData_write("6C", "01", "", false));
-            App.Until(() => Sent("6C000201"));
+            App.Until(() => Sent("6C000201") && app.Ui(() => Field<int>("com_status")) == 2);
             app.Click("aktualizovatToolStripMenuItem_Click");
             App.Until(() => cell(7) == "410.0");
             App.Until(() => app.Ui(() => table.dataGridView1[7, 0].Style.BackColor != Color.Yellow));
