@@ -207,7 +207,7 @@ namespace FenviRa.Tests
             Reset(app);
             App.Setting("Windows", new System.Collections.Specialized.StringCollection { stored });
 
-            Load(app, App.Par);
+            Console.WriteLine("DBG " + stored + " | " + string.Join("|", Load(app, App.Par)) + " | " + app.Ui(() => ((ToolStripItem)App.Get(App.Main, "toolStripStatusLabelDatabaseVersion")).Text) + " | " + ((System.Collections.Specialized.StringCollection)App.Setting("Windows")).Count);
             Assert.Equal(new[] { "xNastaveni" }, Open().Select(f => f.Name));
             Assert.Equal(bounds, app.Ui(() => app.Window("xNastaveni").Bounds));
         }
@@ -219,7 +219,7 @@ namespace FenviRa.Tests
             Load(app, App.Par);
             app.View("xNastaveni");
             Assert.Equal("Change value?", CellTests.Type(app, "xNastaveni", 0, 410m, DialogResult.Yes));
-            Assert.Contains("630101001004", Field<string[]>("loadData"));
+            App.Until(() => app.Ui(() => Field<string[]>("loadData").Contains("630101001004")));
             app.Ui(() => Assert.Equal(Color.DodgerBlue, Table(app, "xNastaveni").dataGridView1[1, 0].Style.ForeColor));
 
             string saved = Path.GetTempFileName();

@@ -35,6 +35,7 @@ namespace FenviRa.Tests
             // Nothing stays loaded offline.
             app.Ui(() => { App.Set(App.Main, "loadData", null); App.Set(App.Main, "load_CU_number", ""); });
             foreach (string file in temp) File.Delete(file);
+            foreach (string t in app.AnswerAll(1500, DialogResult.No)) Console.WriteLine("DBG LEFT " + t);//DBG
         }
 
         internal static Form_BluetoothConnection Bt { get { return (Form_BluetoothConnection)App.Get(App.Main, "BluetoothConnection"); } }

@@ -149,10 +149,10 @@ namespace FenviRa.Tests
                 App.Until(() => app.Ui(() => !progress.Visible));
                 Assert.False(progress.IsOpen);
             }
-            // The unit goes silent; the save starts and waits for answers that never come.
-            device.Dispose();
+            // The unit goes silent as the save starts; the save waits for answers that never come.
             App.Main.BeginInvoke(new Action(() =>
             {
+                device.Dispose();
                 SaveFileDialog dialog = M<SaveFileDialog>("saveFileDialog_savePar");
                 dialog.FileName = Temp();
                 App.Call(App.Main, "saveFileDialog_savePar_FileOk", dialog, new CancelEventArgs());
