@@ -20,7 +20,7 @@ namespace FenviRa.Tests
         readonly App app;
         readonly string[] history = Saved();
         readonly List<string> temp = new List<string>();
-        Device device;
+        internal Device device;
 
         public KeyTests(App app) { this.app = app; }
 
@@ -86,7 +86,7 @@ namespace FenviRa.Tests
         }
 
         /// <summary>Back to nothing loaded, as on the customer's machine, then connects the unit.</summary>
-        void Connect()
+        internal void Connect()
         {
             app.Ui(() => { App.Set(App.Main, "loadData", null); App.Set(App.Main, "load_CU_number", ""); });
             device = DeviceTests.Connect(app);
@@ -101,7 +101,7 @@ namespace FenviRa.Tests
         }
 
         /// <summary>The file dialog's OK as File → Load SW key gets it; returns the boxes shown.</summary>
-        List<string> LoadKey(string path)
+        internal List<string> LoadKey(string path)
         {
             app.Ui(() =>
             {
@@ -112,7 +112,7 @@ namespace FenviRa.Tests
             return app.AnswerAll(700);
         }
 
-        static string Rights(string table, int row)
+        internal static string Rights(string table, int row)
         {
             List<DataTable> dbs = M<List<DataTable>>("DBs");
             return (string)dbs[M<string[]>("databases_").ToList().IndexOf(table)].Rows[row][2];
