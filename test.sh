@@ -7,4 +7,4 @@ export MONO_IOMAP=all
 # The settings of the test run live in fresh folders.
 export XDG_DATA_HOME=$(mktemp -d) XDG_CONFIG_HOME=$(mktemp -d)
 xvfb-run -a mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
-    tests/FenviRa.Tests/bin/Debug/net48/FenviRa.Tests.dll -parallel none -noshadow
+    tests/FenviRa.Tests/bin/Debug/net48/FenviRa.Tests.dll -parallel none -noshadow -noappdomain

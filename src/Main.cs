@@ -501,11 +501,11 @@ namespace FenviRa
                     com_status == (int)STAV_KOM.STAV_CTENI_PRAV_DB || com_status == (int)STAV_KOM.STAV_ULOZENI_NA_DEVICE || com_status == (int)STAV_KOM.STAV_NAHRAVANI_PRAV_Z_DB)
                 {
                     // After timeoutMessagesCount missed answers the link drops. SendData_Tick then
-                    // sees COM_PROT_OFFLINE and runs OnDisconnect.
+                    // sees COM_PROT_OFFLINE and runs OnDisconnect, which reads com_status to close a
+                    // save's or upload's progress; SendData_Tick resets it once the version is cleared.
                     if (notResponseCounter >= timeoutMessagesCount)
                     {
                         notResponseCounter = 0;
-                        com_status = (int)STAV_KOM.STAV_OFFLINE;
                         switch (com_protocol)
                         {
                             case COM_PROT_OFFLINE: break;

@@ -197,7 +197,7 @@ namespace FenviRa.Tests
                 App.Until(() => app.Ui(() => Field<int>("com_status")) == 2, 20000);
                 app.View("xNastaveni");
                 app.Ui(() => App.Call(bt, "button_connectBT_Click", null, EventArgs.Empty));
-                App.Until(() => app.Ui(() => ((ToolStripItem)App.Get(App.Main, "toolStripStatusLabelConnection")).Text == "Offline" && !Field<bool>("connected")));
+                App.Until(() => app.Ui(() => ((ToolStripItem)App.Get(App.Main, "toolStripStatusLabelConnection")).Text == "Offline" && !Field<bool>("connected") && !Field<bool>("keyPressed")));
             }
             App.Setting("BT_last_device", "");
             App.Setting("last_protocol", 0);
@@ -207,7 +207,7 @@ namespace FenviRa.Tests
             Reset(app);
             App.Setting("Windows", new System.Collections.Specialized.StringCollection { stored });
 
-            Console.WriteLine("DBG " + stored + " | " + string.Join("|", Load(app, App.Par)) + " | " + app.Ui(() => ((ToolStripItem)App.Get(App.Main, "toolStripStatusLabelDatabaseVersion")).Text) + " | " + ((System.Collections.Specialized.StringCollection)App.Setting("Windows")).Count);
+            Load(app, App.Par);
             Assert.Equal(new[] { "xNastaveni" }, Open().Select(f => f.Name));
             Assert.Equal(bounds, app.Ui(() => app.Window("xNastaveni").Bounds));
         }

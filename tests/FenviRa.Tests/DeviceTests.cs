@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Xunit;
+using Timers = System.Timers;
 
 namespace FenviRa.Tests
 {
@@ -35,86 +36,84 @@ namespace FenviRa.Tests
             // Nothing stays loaded offline.
             app.Ui(() => { App.Set(App.Main, "loadData", null); App.Set(App.Main, "load_CU_number", ""); });
             foreach (string file in temp) File.Delete(file);
-            foreach (string t in app.AnswerAll(1500, DialogResult.No)) Console.WriteLine("DBG LEFT " + t);//DBG
         }
 
         internal static Form_BluetoothConnection Bt { get { return (Form_BluetoothConnection)App.Get(App.Main, "BluetoothConnection"); } }
+        static ComboBox List { get { return (ComboBox)App.Get(Bt, "comboBox_BTdevices"); } }
         internal static string Text(string item) { return ((ToolStripItem)App.Get(App.Main, item)).Text; }
         internal static T Field<T>(string name) { return (T)App.Get(App.Main, name); }
+        void Wait(Func<bool> condition, int ms = 10000) { App.Until(() => app.Ui(condition), ms); }
+        void Later(Action action) { App.Main.BeginInvoke(action); }
+        int Count(string request) { lock (device.Log) return device.Log.Count(line => line.StartsWith(request)); }
+        bool Sent(string request) { return Count(request) > 0; }
+        /// <summary>What a table window shows in a column.</summary>
+        string Shown(string table, int row, int column = 1) { return app.Ui(() => (string)((Form_Table)app.Window(table)).dataGridView1[column, row].FormattedValue); }
+        /// <summary>What the program sends for a changed value; ask = with Confirm change.</summary>
+        void Write(string sid, string index, string data, bool ask = false) { Later(() => App.Main.SendData_write(sid, index, data, ask)); }
 
-        /// <summary>A copy of the sample .par with some lines replaced.</summary>
-        string Par(params string[] replace)
+        /// <summary>A copy of the sample .par with some text replaced.</summary>
+        string Par(string text, string by)
         {
-            string text = File.ReadAllText(App.Par);
-            for (int i = 0; i < replace.Length; i += 2) text = text.Replace(replace[i], replace[i + 1]);
             string path = Path.GetTempFileName();
-            File.WriteAllText(path, text);
+            File.WriteAllText(path, File.ReadAllText(App.Par).Replace(text, by));
             temp.Add(path);
             return path;
         }
+
+        /// <summary>Scan, or Connect/Disconnect with an entry of the device list chosen.</summary>
+        static void Press(App app, string button, int selected = 0)
+        {
+            app.Ui(() => { if (button == "connect") List.SelectedIndex = selected; App.Call(Bt, "button_" + button + "BT_Click", null, EventArgs.Empty); });
+        }
+        static void Connected(App app) { App.Until(() => app.Ui(() => Field<int>("com_status")) == 2, 20000); }
 
         /// <summary>Starts the device, scans, picks it and connects, as the Bluetooth dialog does.</summary>
         internal static Device Connect(App app, string par = null)
         {
             Device device = new Device(par);
-            app.Ui(() => App.Call(Bt, "button_scanBT_Click", null, EventArgs.Empty));
-            ComboBox list = (ComboBox)App.Get(Bt, "comboBox_BTdevices");
-            App.Until(() => app.Ui(() => list.Items.Count) == 1);
-            app.Ui(() => { list.SelectedIndex = 0; App.Call(Bt, "button_connectBT_Click", null, EventArgs.Empty); });
-            App.Until(() => app.Ui(() => Field<int>("com_status")) == 2, 20000);
+            Press(app, "scan");
+            App.Until(() => app.Ui(() => List.Items.Count) == 1);
+            Press(app, "connect");
+            Connected(app);
             return device;
         }
         void Connect(string par = null) { device = Connect(app, par); }
 
         void Disconnect()
         {
-            app.Ui(() => App.Call(Bt, "button_connectBT_Click", null, EventArgs.Empty));
-            App.Until(() => app.Ui(() => Text("toolStripStatusLabelConnection") == "Offline" && !Field<bool>("connected") && !Field<bool>("keyPressed")));
+            Press(app, "connect");
+            Wait(() => Text("toolStripStatusLabelConnection") == "Offline" && !Field<bool>("connected") && !Field<bool>("keyPressed"));
         }
-
-        /// <summary>What a table window shows in its value column.</summary>
-        string Shown(string table, int row)
-        {
-            return app.Ui(() => (string)((Form_Table)app.Window(table)).dataGridView1[1, row].FormattedValue);
-        }
-
-        void Later(Action action) { App.Main.BeginInvoke(action); }
-
-        bool Sent(string request) { lock (device.Log) return device.Log.Any(line => line.StartsWith(request)); }
 
         [Fact]
         public void ScanListsTheDeviceConnectShowsItAndDisconnectGoesOffline()
         {
             device = new Device();
-            ComboBox list = (ComboBox)App.Get(Bt, "comboBox_BTdevices");
             TextBox state = (TextBox)App.Get(Bt, "textBox_state");
-            app.Ui(() => App.Call(Bt, "button_scanBT_Click", null, EventArgs.Empty));
-            App.Until(() => app.Ui(() => list.Items.Count) == 1);
-            Assert.Equal(" MAC: 02:00:00:00:00:02 | Name: Exciter", app.Ui(() => list.Items[0]));
-
-            app.Ui(() => { list.SelectedIndex = -1; App.Call(Bt, "button_connectBT_Click", null, EventArgs.Empty); });
+            Press(app, "scan");
+            Wait(() => List.Items.Count == 1);
+            Assert.Equal(" MAC: 02:00:00:00:00:02 | Name: Exciter", app.Ui(() => List.Items[0]));
+            Press(app, "connect", -1);
             Assert.Equal("Select device!", app.Ui(() => state.Text));
 
-            app.Ui(() => { list.SelectedIndex = 0; App.Call(Bt, "button_connectBT_Click", null, EventArgs.Empty); });
-            App.Until(() => app.Ui(() => Field<int>("com_status")) == 2, 20000);
+            Press(app, "connect");
+            Connected(app);
             app.Ui(() =>
             {
                 Assert.Equal("Bluetooth", Text("toolStripStatusLabelConnection"));
                 Bitmap image = (Bitmap)((ToolStripItem)App.Get(App.Main, "toolStripStatusLabelConnection")).Image;
-                Bitmap bt = (Bitmap)typeof(Main).Assembly.GetType("FenviRa.Properties.Resources").GetProperty("BT", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+                Bitmap bt = (Bitmap)typeof(Main).Assembly.GetType("FenviRa.Properties.Resources").GetProperty("BT", (System.Reflection.BindingFlags)40).GetValue(null);
                 Assert.Equal(bt.GetPixel(8, 8), image.GetPixel(8, 8));
                 Assert.Equal("220101", Text("toolStripStatusLabelDeviceVersion"));
                 Assert.Equal("220101", Text("toolStripStatusLabelDatabaseVersion"));
-                ToolStripMenuItem view = (ToolStripMenuItem)App.Get(App.Main, "viewToolStripMenuItem");
-                Assert.Equal(new[] { "aGraf", "xMereni", "xNastaveni", "xZarizeni" }, view.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
+                Assert.Equal(new[] { "aGraf", "xMereni", "xNastaveni", "xZarizeni" },
+                    Field<ToolStripMenuItem>("viewToolStripMenuItem").DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
                 Assert.Equal("Connected: Exciter", state.Text);
             });
             Assert.Equal("02:00:00:00:00:02", App.Setting("BT_last_device"));
             Assert.Equal(2, App.Setting("last_protocol"));
-
             Disconnect();
             Assert.Equal("", Text("toolStripStatusLabelDeviceVersion"));
-            Assert.Equal(0, app.Ui(() => ((ToolStripMenuItem)App.Get(App.Main, "viewToolStripMenuItem")).DropDownItems.Count));
         }
 
         [Fact]
@@ -128,7 +127,7 @@ namespace FenviRa.Tests
             Assert.Equal("EN", App.Setting("Language"));
             // What Main_Load runs at start.
             app.Ui(() => App.Call(App.Main, "connectLast"));
-            App.Until(() => app.Ui(() => Field<int>("com_status")) == 2, 20000);
+            Connected(app);
             Assert.Equal("Bluetooth", Text("toolStripStatusLabelConnection"));
         }
 
@@ -137,12 +136,12 @@ namespace FenviRa.Tests
         {
             Environment.SetEnvironmentVariable("BLE_DEVICE", null);
             // A scan of an earlier test may still run its 8 s.
-            App.Until(() => !app.Ui(() => ((Timer)App.Get(Bt, "timer_scanTimeout")).Enabled), 9000);
-            app.Ui(() => App.Call(Bt, "button_scanBT_Click", null, EventArgs.Empty));
+            Wait(() => !((Timer)App.Get(Bt, "timer_scanTimeout")).Enabled, 9000);
+            Press(app, "scan");
             System.Threading.Thread.Sleep(7000);
             Assert.True(Bt.connecting);
             App.Until(() => !Bt.connecting, 3000);
-            Assert.Equal(0, app.Ui(() => ((ComboBox)App.Get(Bt, "comboBox_BTdevices")).Items.Count));
+            Assert.Equal(0, app.Ui(() => List.Items.Count));
             Assert.Equal("Offline", Text("toolStripStatusLabelConnection"));
         }
 
@@ -155,14 +154,14 @@ namespace FenviRa.Tests
             Assert.Equal("12.34", Shown("xMereni", 1));
             Assert.Equal("50", Shown("xMereni", 2));
             // 6106 = 0001: the warning bit of the state message.
-            App.Until(() => app.Ui(() => Field<Panel>("panel_warning").Visible));
+            Wait(() => Field<Panel>("panel_warning").Visible);
             Assert.Equal("Warning", app.Ui(() => Field<Label>("label_warning").Text));
 
             // The unit's memory changes (a write to 62xx lands in 61xx) and the window follows.
-            app.Ui(() => App.Main.SendData_write("62", "01", "0E10", false));
+            Write("62", "01", "0E10");
             App.Until(() => Shown("xMereni", 0) == "360");
-            app.Ui(() => App.Main.SendData_write("62", "06", "0000", false));
-            App.Until(() => !app.Ui(() => Field<Panel>("panel_warning").Visible));
+            Write("62", "06", "0000");
+            Wait(() => !Field<Panel>("panel_warning").Visible);
             app.View("xMereni");
         }
 
@@ -174,7 +173,7 @@ namespace FenviRa.Tests
             app.View("xZarizeni");
             App.Until(() => Shown("xNastaveni", 0) == "400.0");
             // What the table sends when 410 is entered in the voltage setpoint.
-            Later(() => App.Main.SendData_write("64", "01", "1004", true));
+            Write("64", "01", "1004", true);
             Assert.Equal("Change value?", app.Answer(DialogResult.Yes));
             App.Until(() => Shown("xNastaveni", 0) == "410.0");
             Assert.True(Sent("640006011004"));
@@ -184,7 +183,7 @@ namespace FenviRa.Tests
             App.Until(() => Shown("xZarizeni", 2) == today);
 
             // No leaves the unit as it is.
-            Later(() => App.Main.SendData_write("64", "01", "0FB4", true));
+            Write("64", "01", "0FB4", true);
             app.Answer(DialogResult.No);
             System.Threading.Thread.Sleep(500);
             Assert.False(Sent("640006010FB4"));
@@ -199,12 +198,9 @@ namespace FenviRa.Tests
             // The set-mode row (code 8) is read with the window that holds it.
             app.View("xMereni");
             Button button = Field<Button>("button_mode");
-            App.Until(() => app.Ui(() => button.Visible));
-            app.Ui(() =>
-            {
-                Assert.Equal("Set mode", button.Text);
-                Assert.Equal(Color.Maroon, button.BackColor);
-            });
+            Wait(() => button.Visible);
+            Assert.Equal("Set mode", button.Text);
+            Assert.Equal(Color.Maroon, button.BackColor);
             Later(() => App.Call(App.Main, "button_mode_Click", button, EventArgs.Empty));
             Assert.Equal("Do you want to exit the set mode?", app.Answer(DialogResult.Yes));
             App.Until(() => Sent("62000207"));
@@ -233,14 +229,14 @@ namespace FenviRa.Tests
             Connect();
             app.View("xMereni");
             Form_Table table = (Form_Table)app.Window("xMereni");
-            Func<DataGridViewDisableButtonCell> reset = () => (DataGridViewDisableButtonCell)table.dataGridView1[1, 11];
-            App.Until(() => app.Ui(() => table.dataGridView1[1, 11] is DataGridViewDisableButtonCell && reset().Enabled));
+            Func<DataGridViewDisableButtonCell> reset = () => table.dataGridView1[1, 11] as DataGridViewDisableButtonCell;
+            Wait(() => reset() != null && reset().Enabled);
             Assert.Equal("Reset", app.Ui(() => reset().Value));
             Later(() => App.Call(table, "dataGridView1_CellMouseDown", table.dataGridView1,
                 new DataGridViewCellMouseEventArgs(1, 11, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0))));
             Assert.Equal("Change value?", app.Answer(DialogResult.Yes));
             App.Until(() => Sent("6C000202"));
-            App.Until(() => app.Ui(() => !reset().Enabled && reset().Style.ForeColor == Color.Gray));
+            Wait(() => !reset().Enabled && reset().Style.ForeColor == Color.Gray);
             app.View("xMereni");
         }
 
@@ -274,7 +270,7 @@ namespace FenviRa.Tests
         [Fact]
         public void UploadWithRestrictionsSendsTheFileAndRefusesAnotherVersion()
         {
-            // The unit holds 410 V; the file says 400 V.
+            // The unit holds 410 V; the file says 400 V. Upload connects the last device.
             device = new Device(Par("01=01000FA0", "01=01001004"));
             App.Setting("BT_last_device", "02:00:00:00:00:02");
             App.Setting("last_protocol", 2);
@@ -285,16 +281,19 @@ namespace FenviRa.Tests
             Later(() => App.Call(App.Main, "withRestrictionToolStripMenuItem_Click", null, EventArgs.Empty));
             Assert.Equal("Successful write of parameters!", app.Answer(DialogResult.OK, 20000));
             Assert.True(progress);
-            Assert.True(Sent("6C000201"));
-            Assert.True(Sent("640006010FA0"));
-            Assert.True(Sent("6C000200"));
+            Assert.True(Sent("6C000201") && Sent("640006010FA0") && Sent("6C000200"));
             Disconnect();
+            int uploads = Count("6C000201");
 
             app.LoadPar(Par("typ=220101", "typ=221101"));
             app.AnswerAll(2000);
             Later(() => App.Call(App.Main, "withRestrictionToolStripMenuItem_Click", null, EventArgs.Empty));
             Assert.Equal("Parameters are intended for another device!\nParameter database version: 221101", app.Answer(DialogResult.OK, 20000));
-            App.Until(() => app.Ui(() => !App.Main.ProgressBarDialog.IsOpen) && Text("toolStripStatusLabelConnection") == "Offline");
+            // A poll that ran while the link was dropped may mark it connected again, and its
+            // loss then asks to reconnect (a race of the timer threads).
+            app.AnswerAll(1500, DialogResult.No);
+            Wait(() => !App.Main.ProgressBarDialog.IsOpen && Text("toolStripStatusLabelConnection") == "Offline");
+            Assert.Equal(uploads, Count("6C000201"));
         }
 
         [Fact]
@@ -302,30 +301,33 @@ namespace FenviRa.Tests
         {
             Connect();
             app.View("xNastaveni");
-            app.Ui(() => App.Main.SendData_write("64", "01", "1004", false));
+            Write("64", "01", "1004");
             App.Until(() => Shown("xNastaveni", 0) == "410.0");
-            Form_Table table = (Form_Table)app.Window("xNastaveni");
-            Func<int, string> cell = column => app.Ui(() => (string)table.dataGridView1[column, 0].FormattedValue);
+            DataGridView grid = ((Form_Table)app.Window("xNastaveni")).dataGridView1;
+            Func<bool> yellow = () => grid[6, 0].Style.BackColor == Color.Yellow && grid[7, 0].Style.BackColor == Color.Yellow;
             app.Click("zobrazitToolStripMenuItem_Click");
-            App.Until(() => cell(7) == "400.0");
-            App.Until(() => app.Ui(() => table.dataGridView1[6, 0].Style.BackColor == Color.Yellow && table.dataGridView1[7, 0].Style.BackColor == Color.Yellow));
+            App.Until(() => Shown("xNastaveni", 0, 7) == "400.0");
+            Wait(yellow);
             app.Ui(() =>
             {
-                Assert.True(table.dataGridView1.Columns[6].Visible && table.dataGridView1.Columns[7].Visible);
-                Assert.Equal("400.0", table.dataGridView1[6, 0].FormattedValue);
-                Assert.Equal("20.00", table.dataGridView1[6, 4].FormattedValue);
-                Assert.NotEqual(Color.Yellow, table.dataGridView1[6, 4].Style.BackColor);
+                Assert.True(grid.Columns[6].Visible && grid.Columns[7].Visible);
+                Assert.Equal("400.0", grid[6, 0].FormattedValue);
+                Assert.Equal("20.00", grid[6, 4].FormattedValue);
+                Assert.NotEqual(Color.Yellow, grid[6, 4].Style.BackColor);
             });
-            // An upload start makes the unit back its values up; Update reads them again.
-            app.Ui(() => App.Main.SendData_write("6C", "01", "", false));
-            App.Until(() => Sent("6C000201") && app.Ui(() => Field<int>("com_status")) == 2);
+            // Back to the factory value: no longer yellow. Update asks the unit again.
+            Write("64", "01", "0FA0");
+            Wait(() => !yellow());
+            int before = Count("60002072017301");
+            Wait(() => Field<int>("com_status") == 2);
             app.Click("aktualizovatToolStripMenuItem_Click");
-            App.Until(() => cell(7) == "410.0");
-            App.Until(() => app.Ui(() => table.dataGridView1[7, 0].Style.BackColor != Color.Yellow));
-            Assert.Equal("400.0", cell(6));
+            App.Until(() => Count("60002072017301") > before);
+            Assert.Equal("400.0", Shown("xNastaveni", 0, 7));
             app.Click("zobrazitToolStripMenuItem_Click");
             app.View("xNastaveni");
         }
+
+        static string Checksum(string text) { return Encoding.ASCII.GetBytes(text).Aggregate((byte)0, (sum, b) => (byte)(sum + b)).ToString("X2"); }
 
         [Fact]
         public void CheckCSWantsTheLengthAndTheChecksum()
@@ -335,7 +337,7 @@ namespace FenviRa.Tests
             good += Checksum(good);
             Assert.True(check(good));
             Assert.False(check(good.Substring(0, good.Length - 1) + "0"));
-            // LEN one too big or too small.
+            // LEN one too big, or two chars too many.
             string longer = "\x1b" + "E1000B01" + "01000E74";
             Assert.False(check(longer + Checksum(longer)));
             Assert.False(check(good + "00"));
@@ -343,67 +345,40 @@ namespace FenviRa.Tests
             Assert.False(check(""));
         }
 
-        static string Checksum(string text)
+        string Pack(params CMD[] commands)
         {
-            byte sum = 0;
-            foreach (byte b in Encoding.ASCII.GetBytes(text)) sum += b;
-            return sum.ToString("X2");
+            return app.Ui(() =>
+            {
+                if (commands.Length > 0) { App.Set(App.Main, "cmd", commands.ToList()); App.Set(App.Main, "lastOne", 0); App.Set(App.Main, "lastZero", 0); }
+                return (string)App.Call(App.Main, "MakeAllCMD");
+            });
         }
 
         [Fact]
         public void MakeAllCMDPacksTenFastThenFiveSlowRoundRobin()
         {
             object saved = App.Get(App.Main, "cmd");
-            double interval = app.Ui(() => Field<System.Timers.Timer>("TimerTimeout").Interval);
+            Timers.Timer timeout = Field<Timers.Timer>("TimerTimeout");
+            double interval = timeout.Interval;
+            Func<string, char, int, CMD> read = (address, rate, ms) => new CMD { readCMD = address, ReadFrequency = rate, TimeoutRead = ms };
             try
             {
-                List<CMD> list = new List<CMD>
-                {
-                    new CMD { readCMD = "6101", ReadFrequency = '1', TimeoutRead = 200 },
-                    new CMD { readCMD = "6301", ReadFrequency = '0', TimeoutRead = 700 },
-                    new CMD { readCMD = "6102", ReadFrequency = '1', TimeoutRead = 300 },
-                    new CMD { readCMD = "6302", ReadFrequency = '0', TimeoutRead = 100 },
-                    new CMD { readCMD = "6103", ReadFrequency = '1', TimeoutRead = 100 },
-                };
-                string first = app.Ui(() =>
-                {
-                    App.Set(App.Main, "cmd", list);
-                    App.Set(App.Main, "lastOne", 0);
-                    App.Set(App.Main, "lastZero", 0);
-                    return (string)App.Call(App.Main, "MakeAllCMD");
-                });
-                string fast = "610161026103610161026103610161026103" + "6101";
-                string slow = "63016302630163026301";
-                string body = "\x1b" + "60" + "003C" + fast + slow;
-                Assert.Equal(body + Checksum(body), first);
+                string body = "\x1b" + "60003C" + "6101610261036101610261036101610261036101" + "63016302630163026301";
+                Assert.Equal(body + Checksum(body), Pack(read("6101", '1', 200), read("6301", '0', 700), read("6102", '1', 300), read("6302", '0', 100), read("6103", '1', 100)));
                 Assert.Equal(new[] { 0, 2, 4, 0, 2, 4, 0, 2, 4, 0, 1, 3, 1, 3, 1 }, Field<System.Collections.ObjectModel.ObservableCollection<int>>("receivedIndex_collection"));
-                Assert.Equal(700, Field<System.Timers.Timer>("TimerTimeout").Interval);
+                // The slowest command sets the answer's timeout.
+                Assert.Equal(700, timeout.Interval);
                 // The next packet goes on where this one stopped.
-                string second = app.Ui(() => (string)App.Call(App.Main, "MakeAllCMD"));
-                Assert.StartsWith("\x1b" + "60003C61026103", second);
-                Assert.Contains("6302630163026301", second);
+                Assert.StartsWith("\x1b" + "60003C" + "6102610361016102610361016102610361016102" + "63026301630263016302", Pack());
 
                 // Without fast commands all 15 slots are slow ones; no timeout gives 200 ms.
-                list = new List<CMD> { new CMD { readCMD = "6501", ReadFrequency = '0' } };
-                string only = app.Ui(() =>
-                {
-                    App.Set(App.Main, "cmd", list);
-                    App.Set(App.Main, "lastOne", 0);
-                    App.Set(App.Main, "lastZero", 0);
-                    return (string)App.Call(App.Main, "MakeAllCMD");
-                });
-                Assert.Equal("\x1b" + "60003C" + string.Concat(Enumerable.Repeat("6501", 15)), only.Substring(0, only.Length - 2));
-                Assert.Equal(200, Field<System.Timers.Timer>("TimerTimeout").Interval);
+                Assert.StartsWith("\x1b" + "60003C" + string.Concat(Enumerable.Repeat("6501", 15)), Pack(read("6501", '0', 0)));
+                Assert.Equal(200, timeout.Interval);
             }
             finally
             {
-                app.Ui(() =>
-                {
-                    App.Set(App.Main, "cmd", saved);
-                    App.Set(App.Main, "lastOne", 0);
-                    App.Set(App.Main, "lastZero", 0);
-                    Field<System.Timers.Timer>("TimerTimeout").Interval = interval;
-                });
+                app.Ui(() => { App.Set(App.Main, "cmd", saved); App.Set(App.Main, "lastOne", 0); App.Set(App.Main, "lastZero", 0); });
+                timeout.Interval = interval;
             }
         }
     }

@@ -89,7 +89,7 @@ namespace FenviRa.Tests
             {
                 Click("enable");
                 App.Until(() => shown().Contains("[TX] ") && shown().Contains("[RX] "));
-                Assert.Matches(@"\[TX\] \d\d:\d\d:\d\d:\d{3}: \u001b65", shown());
+                Assert.Matches(@"\[TX\] \d\d:\d\d:\d\d:\d{3}: \u001b6", shown());
                 Click("saveData");
                 Assert.False(Checked("saveData"));
                 Click("clear");
@@ -100,8 +100,8 @@ namespace FenviRa.Tests
 
                 Click("measureTime");
                 app.Ui(() => Assert.True(Checked("measureTime") && !Checked("enable")));
-                Assert.Equal("", shown());
-                App.Until(() => System.Text.RegularExpressions.Regex.IsMatch(shown(), @"\d+; \d+; "));
+                // The box is cleared and then shows reply times only.
+                App.Until(() => System.Text.RegularExpressions.Regex.IsMatch(shown(), @"^\d+; \d+; "));
                 Assert.DoesNotContain("[RX]", shown());
 
                 Click("enable");

@@ -157,7 +157,8 @@ namespace FenviRa.Tests
                 dialog.FileName = Temp();
                 App.Call(App.Main, "saveFileDialog_savePar_FileOk", dialog, new CancelEventArgs());
             }));
-            App.Until(() => app.Ui(() => progress.Visible));
+            try { App.Until(() => app.Ui(() => progress.Visible)); }
+            catch (TimeoutException) { throw new Exception("DIAG " + string.Join("|", app.AnswerAll(500)) + " cu=" + M<string>("CUnumber") + " st=" + App.Main.com_status + " pr=" + App.Main.com_protocol); }
             Assert.True(shownOpen);
             Assert.Equal("Error saving parameters, \ndevice disconnected!", app.Answer(DialogResult.OK, 20000));
             app.Ui(() => Assert.False(progress.Visible || progress.IsOpen));
