@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -34,6 +33,7 @@ namespace FenviRa.Tests
             {
                 Edit(grid, row);
                 NumericUpDownEditingControl editor = (NumericUpDownEditingControl)grid.EditingControl;
+                // Typed keys reach the editor, not the grid.
                 Assert.True(editor.Focused);
                 editor.Value = value;
                 typeof(Form_Table).GetMethod("ProcessCmdKey", Hidden).Invoke(table, new object[] { new Message(), Keys.Enter });

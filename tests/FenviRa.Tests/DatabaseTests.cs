@@ -4,7 +4,7 @@ using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
+using System.Collections.Specialized;
 using System.Windows.Forms;
 using Xunit;
 
@@ -18,7 +18,8 @@ namespace FenviRa.Tests
     public class DatabaseTests : IDisposable
     {
         readonly App app;
-        readonly object windows = App.Setting("Windows"), confirm = App.Setting("ConfirmChange"), font = App.Setting("Font");
+        readonly object windows = App.Setting("Windows"), confirm = App.Setting("ConfirmChange"), font = App.Setting("Font"),
+            device = App.Setting("BT_last_device"), protocol = App.Setting("last_protocol");
         readonly List<string> temp = new List<string>();
 
         public DatabaseTests(App app) { this.app = app; }
@@ -40,6 +41,8 @@ namespace FenviRa.Tests
             App.Setting("Windows", windows);
             App.Setting("ConfirmChange", confirm);
             App.Setting("Font", font);
+            App.Setting("BT_last_device", device);
+            App.Setting("last_protocol", protocol);
             App.Call(App.Settings, "Save");
         }
 
@@ -199,13 +202,11 @@ namespace FenviRa.Tests
                 app.Ui(() => App.Call(bt, "button_connectBT_Click", null, EventArgs.Empty));
                 App.Until(() => app.Ui(() => ((ToolStripItem)App.Get(App.Main, "toolStripStatusLabelConnection")).Text == "Offline" && !Field<bool>("connected") && !Field<bool>("keyPressed")));
             }
-            App.Setting("BT_last_device", "");
-            App.Setting("last_protocol", 0);
-            string stored = ((System.Collections.Specialized.StringCollection)App.Setting("Windows")).Cast<string>().Single();
+            string stored = ((StringCollection)App.Setting("Windows")).Cast<string>().Single();
             Assert.StartsWith("2201;;2;400;500;", stored);
             Rectangle bounds = app.Ui(() => app.Window("xNastaveni").Bounds);
             Reset(app);
-            App.Setting("Windows", new System.Collections.Specialized.StringCollection { stored });
+            App.Setting("Windows", new StringCollection { stored });
 
             Load(app, App.Par);
             Assert.Equal(new[] { "xNastaveni" }, Open().Select(f => f.Name));

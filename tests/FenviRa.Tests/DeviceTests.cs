@@ -60,10 +60,10 @@ namespace FenviRa.Tests
             return path;
         }
 
-        /// <summary>Scan, or Connect/Disconnect with an entry of the device list chosen.</summary>
-        static void Press(App app, string button, int selected = 0)
+        /// <summary>Scan, or Connect/Disconnect, maybe with an entry of the device list chosen.</summary>
+        static void Press(App app, string button, int? selected = null)
         {
-            app.Ui(() => { if (button == "connect") List.SelectedIndex = selected; App.Call(Bt, "button_" + button + "BT_Click", null, EventArgs.Empty); });
+            app.Ui(() => { if (selected.HasValue) List.SelectedIndex = selected.Value; App.Call(Bt, "button_" + button + "BT_Click", null, EventArgs.Empty); });
         }
         static void Connected(App app) { App.Until(() => app.Ui(() => Field<int>("com_status")) == 2, 20000); }
 
@@ -73,7 +73,7 @@ namespace FenviRa.Tests
             Device device = new Device(par);
             Press(app, "scan");
             App.Until(() => app.Ui(() => List.Items.Count) == 1);
-            Press(app, "connect");
+            Press(app, "connect", 0);
             Connected(app);
             return device;
         }
@@ -96,7 +96,7 @@ namespace FenviRa.Tests
             Press(app, "connect", -1);
             Assert.Equal("Select device!", app.Ui(() => state.Text));
 
-            Press(app, "connect");
+            Press(app, "connect", 0);
             Connected(app);
             app.Ui(() =>
             {

@@ -101,12 +101,13 @@ namespace FenviRa.Tests
                 Click("measureTime");
                 app.Ui(() => Assert.True(Checked("measureTime") && !Checked("enable")));
                 // The box is cleared and then shows reply times only.
-                App.Until(() => System.Text.RegularExpressions.Regex.IsMatch(shown(), @"^\d+; \d+; "));
+                try { App.Until(() => System.Text.RegularExpressions.Regex.IsMatch(shown(), @"^\d+; \d+; ")); }
+                catch (TimeoutException) { string t = shown(); throw new Exception("DIAG len=" + (t == null ? -1 : t.Length) + " " + (t == null ? "" : t.Substring(0, Math.Min(300, t.Length)))); }
                 Assert.DoesNotContain("[RX]", shown());
 
                 Click("enable");
                 app.Ui(() => Assert.True(Checked("enable") && Checked("saveData") && !Checked("measureTime")));
-                App.Until(() => shown().StartsWith("[TX] "));
+                App.Until(() => shown().Contains("[RX] "));
             }
             finally
             {

@@ -149,6 +149,7 @@ namespace FenviRa.Tests
                 App.Until(() => app.Ui(() => !progress.Visible));
                 Assert.False(progress.IsOpen);
             }
+            shownOpen = false;
             // The unit goes silent as the save starts; the save waits for answers that never come.
             App.Main.BeginInvoke(new Action(() =>
             {
