@@ -176,10 +176,10 @@ namespace FenviRa.Tests
             Write("64", "01", "1004", true);
             Assert.Equal("Change value?", app.Answer(DialogResult.Yes));
             App.Until(() => Shown("xNastaveni", 0) == "410.0");
-            Assert.True(Sent("640006011004"));
+            // The device's log reaches the test a moment later.
+            App.Until(() => Sent("640006011004"));
             string today = DateTime.Now.ToString("dd.MM.yyyy");
-            Assert.True(Sent("66000C03" + today));
-            Assert.True(Sent("66000C04" + Text("toolStripStatusLabelKeyNumber").PadRight(10)));
+            App.Until(() => Sent("66000C03" + today) && Sent("66000C04" + Text("toolStripStatusLabelKeyNumber").PadRight(10)));
             App.Until(() => Shown("xZarizeni", 2) == today);
 
             // No leaves the unit as it is.
@@ -281,7 +281,7 @@ namespace FenviRa.Tests
             Later(() => App.Call(App.Main, "withRestrictionToolStripMenuItem_Click", null, EventArgs.Empty));
             Assert.Equal("Successful write of parameters!", app.Answer(DialogResult.OK, 20000));
             Assert.True(progress);
-            Assert.True(Sent("6C000201") && Sent("640006010FA0") && Sent("6C000200"));
+            App.Until(() => Sent("6C000201") && Sent("640006010FA0") && Sent("6C000200"));
             Disconnect();
             int uploads = Count("6C000201");
 
