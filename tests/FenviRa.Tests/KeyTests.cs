@@ -140,30 +140,26 @@ namespace FenviRa.Tests
             Form_ProgressBar progress = App.Main.ProgressBarDialog;
             bool shownOpen = false;
             app.Ui(() => progress.Shown += (s, e) => shownOpen = progress.IsOpen);
-            var sw = System.Diagnostics.Stopwatch.StartNew(); var tl = new List<string>();
-            app.Ui(() => progress.VisibleChanged += (s, e) => { lock (tl) tl.Add(sw.ElapsedMilliseconds + " vis=" + progress.Visible + " open=" + progress.IsOpen); });
-            app.Ui(() => progress.FormClosed += (s, e) => { lock (tl) tl.Add(sw.ElapsedMilliseconds + " closed"); });
             for (int i = 0; i < 2; i++)
             {
-                App.Main.BeginInvoke(new Action(() => { lock (tl) tl.Add(sw.ElapsedMilliseconds + " show" + i); progress.ShowDialog(); lock (tl) tl.Add(sw.ElapsedMilliseconds + " ret" + i); }));
+                bool returned = false;
+                App.Main.BeginInvoke(new Action(() => { progress.ShowDialog(); returned = true; }));
                 App.Until(() => app.Ui(() => progress.Visible));
                 Assert.True(progress.IsOpen);
                 app.Ui(() => App.Call(App.Main, "Form_Close", progress));
-                try { App.Until(() => app.Ui(() => !progress.Visible)); } catch (TimeoutException) { throw new Exception("DIAG2 " + string.Join(", ", tl)); }
-                Assert.False(progress.IsOpen);
+                App.Until(() => returned);
+                app.Ui(() => Assert.False(progress.Visible || progress.IsOpen));
             }
             shownOpen = false;
             // The unit goes silent as the save starts; the save waits for answers that never come.
             App.Main.BeginInvoke(new Action(() =>
             {
                 device.Dispose();
-                lock (tl) tl.Add(sw.ElapsedMilliseconds + " killed");
                 SaveFileDialog dialog = M<SaveFileDialog>("saveFileDialog_savePar");
                 dialog.FileName = Temp();
                 App.Call(App.Main, "saveFileDialog_savePar_FileOk", dialog, new CancelEventArgs());
             }));
-            try { App.Until(() => app.Ui(() => progress.Visible)); }
-            catch (TimeoutException) { throw new Exception("DIAG " + string.Join("|", app.AnswerAll(500)) + " cu=" + M<string>("CUnumber") + " st=" + App.Main.com_status + " pr=" + App.Main.com_protocol + " TL " + string.Join(", ", tl)); }
+            App.Until(() => app.Ui(() => progress.Visible));
             Assert.True(shownOpen);
             Assert.Equal("Error saving parameters, \ndevice disconnected!", app.Answer(DialogResult.OK, 20000));
             app.Ui(() => Assert.False(progress.Visible || progress.IsOpen));
