@@ -78,13 +78,22 @@ namespace FenviRa.Tests
             }
         }
 
-        [Fact(Skip = "Unreliable in the full run: timing against the device stand-in")]
+        [Fact]
         public void TerminalShowsFramesSaveAndClearWorkAndTimeMeasuringSwitchesItOff()
         {
             keys.Connect();
             Dongle(3);
             TextBox box = KeyTests.M<TextBox>("textBox_receiveTime");
             Func<string> shown = () => app.Ui(() => box.Visible ? box.Text : null);
+            // A frame already on its way may still land; what follows a clear shows the mode.
+            Func<string> fresh = () =>
+            {
+                System.Threading.Thread.Sleep(100);
+                app.Ui(() => { App.Call(App.Main, "clearToolStripMenuItem_Click", null, EventArgs.Empty); Assert.Equal("", box.Text); });
+                System.Threading.Thread.Sleep(500);
+                return shown();
+            };
+            Func<string, bool> times = text => System.Text.RegularExpressions.Regex.IsMatch(text, @"\d+; \d+; ");
             try
             {
                 Click("enable");
@@ -92,21 +101,20 @@ namespace FenviRa.Tests
                 Assert.Matches(@"\[TX\] \d\d:\d\d:\d\d:\d{3}: \u001b6", shown());
                 Click("saveData");
                 Assert.False(Checked("saveData"));
-                Click("clear");
-                Assert.Equal("", shown());
-                System.Threading.Thread.Sleep(500);
-                Assert.DoesNotContain("[TX]", shown());
-                Assert.DoesNotContain("[RX]", shown());
+                Assert.DoesNotContain("X] ", fresh());
+                Click("saveData");
+                App.Until(() => shown().Contains("[RX] "));
 
                 Click("measureTime");
                 app.Ui(() => Assert.True(Checked("measureTime") && !Checked("enable")));
-                // The box is cleared and then shows reply times only.
-                App.Until(() => System.Text.RegularExpressions.Regex.IsMatch(shown(), @"^\d+; \d+; "));
-                Assert.DoesNotContain("[RX]", shown());
+                App.Until(() => times(shown()));
+                string text = fresh();
+                Assert.True(times(text) && !text.Contains("X] "), text);
 
                 Click("enable");
-                app.Ui(() => Assert.True(Checked("enable") && Checked("saveData") && !Checked("measureTime")));
-                App.Until(() => shown().Contains("[RX] "));
+                app.Ui(() => Assert.True(Checked("enable") && !Checked("measureTime")));
+                text = fresh();
+                Assert.True(text.Contains("[RX] ") && !times(text), text);
             }
             finally
             {
@@ -193,7 +201,7 @@ namespace FenviRa.Tests
             Assert.Empty((StringCollection)App.Setting("usedSWkey"));
         }
 
-        [Fact(Skip = "Unreliable in the full run: timing against the device stand-in")]
+        [Fact]
         public void ControlUnitReplacementAtLevel1UploadsTheWiderParameterSet()
         {
             keys.device = new Device();

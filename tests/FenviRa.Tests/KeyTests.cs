@@ -133,7 +133,7 @@ namespace FenviRa.Tests
             App.Until(() => app.Ui(() => !about.Visible));
         }
 
-        [Fact(Skip = "Unreliable in the full run: timing against the device stand-in")]
+        [Fact]
         public void ProgressIsOpenExactlyWhileShownAndClosesWhenTheLinkDrops()
         {
             Connect();
