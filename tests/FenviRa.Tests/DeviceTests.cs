@@ -191,7 +191,7 @@ namespace FenviRa.Tests
             app.View("xZarizeni");
         }
 
-        [Fact(Skip = "Unreliable in the full run: timing against the device stand-in")]
+        [Fact]
         public void SetModeRequestShowsTheButtonAndYesLeavesIt()
         {
             Connect(Par("07=01000000", "07=FFFF0000"));
@@ -210,7 +210,7 @@ namespace FenviRa.Tests
             app.View("xMereni");
         }
 
-        [Fact(Skip = "Unreliable in the full run: timing against the device stand-in")]
+        [Fact]
         public void DeviceQuestionIsAskedAndNoWritesZero()
         {
             Connect(Par("08=01000000", "08=01000001"));
@@ -218,7 +218,8 @@ namespace FenviRa.Tests
             Assert.Equal("Start the excitation test?", app.Answer(DialogResult.No));
             Assert.Equal("Change value?", app.Answer(DialogResult.Yes));
             App.Until(() => Sent("620006080000"));
-            // Answered: the unit holds 0000 and asks no more.
+            // A read already in flight may ask once more; then the unit holds 0000 and asks no more.
+            app.AnswerAll(1500);
             Assert.Empty(app.AnswerAll(1500));
             app.View("xMereni");
         }
@@ -240,7 +241,7 @@ namespace FenviRa.Tests
             app.View("xMereni");
         }
 
-        [Fact(Skip = "Unreliable in the full run: timing against the device stand-in")]
+        [Fact]
         public void SaveParametersWritesAParThatLoadsBackWithItsCrc()
         {
             Connect();

@@ -242,10 +242,11 @@ namespace FenviRa.Tests
             ComboBox level = (ComboBox)App.Get(dialog, "comboBox_level");
             foreach (string button in new[] { "button_OK", "button_Cancel" })
             {
-                App.Main.BeginInvoke(new Action(() => dialog.ShowDialog()));
+                bool closed = false;
+                App.Main.BeginInvoke(new Action(() => { dialog.ShowDialog(); closed = true; }));
                 App.Until(() => app.Ui(() => dialog.Visible));
                 app.Ui(() => { level.SelectedIndex = 2; ((Button)App.Get(dialog, button)).PerformClick(); });
-                App.Until(() => app.Ui(() => !dialog.Visible));
+                App.Until(() => closed);
                 Assert.Equal(button == "button_OK", App.Main.levelDialogResultOK);
                 Assert.Equal(button == "button_OK" ? 2 : 0, App.Main.SWkeyLevel);
                 app.Ui(() => App.Main.SWkeyLevel = 0);
