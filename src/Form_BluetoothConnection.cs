@@ -811,8 +811,11 @@ namespace FenviRa
             substring = str.Substring(0, (length + 9));
 
             // DataRX changes the grids and labels; Mono's controls may only be changed on the UI
-            // thread, and this one is the link's.
+            // thread, and this one is the link's. The answer is in, so no timeout counts while the
+            // UI thread is busy; the next send restarts the timer, or this Start if none was sent.
+            Program.main.Timeout_disabled();
             Program.main.Invoke(new MethodInvoker(() => Program.main.DataRX(substring)));
+            Program.main.Timeout_enabled();
         }
 
         public async void WriteCharacteristic(string cmd)

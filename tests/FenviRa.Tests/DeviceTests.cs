@@ -108,8 +108,8 @@ namespace FenviRa.Tests
                 Assert.Equal("220101", Text("toolStripStatusLabelDatabaseVersion"));
                 Assert.Equal(new[] { "aGraf", "xMereni", "xNastaveni", "xZarizeni" },
                     Field<ToolStripMenuItem>("viewToolStripMenuItem").DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
-                Assert.Equal("Connected: Exciter", state.Text);
             });
+            Wait(() => state.Text == "Connected: Exciter");
             Assert.Equal("02:00:00:00:00:02", App.Setting("BT_last_device"));
             Assert.Equal(2, App.Setting("last_protocol"));
             Disconnect();

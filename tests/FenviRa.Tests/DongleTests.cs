@@ -36,6 +36,8 @@ namespace FenviRa.Tests
         void Dongle(int user, bool swKey = false)
         {
             Poll.Stop();
+            // A poll already running may still clear the level.
+            System.Threading.Thread.Sleep(500);
             app.Ui(() => { App.Main.user = user; App.Main.SWkey_EN = swKey; });
         }
 
