@@ -255,6 +255,8 @@ namespace FenviRa.Tests
                 dialog.FileName = path;
                 App.Call(App.Main, "saveFileDialog_savePar_FileOk", dialog, new System.ComponentModel.CancelEventArgs());
             });
+            // A busy window while answers come in (a closing file dialog) costs no timeouts.
+            Later(() => System.Threading.Thread.Sleep(600));
             Assert.Equal("Parameters save successfuly!", app.Answer(DialogResult.OK, 20000));
             Assert.True(progress);
             string[] lines = File.ReadAllLines(path);

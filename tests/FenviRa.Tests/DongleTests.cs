@@ -206,11 +206,10 @@ namespace FenviRa.Tests
         [Fact]
         public void ControlUnitReplacementAtLevel1UploadsTheWiderParameterSet()
         {
-            keys.device = new Device();
-            App.Setting("BT_last_device", "02:00:00:00:00:02");
-            App.Setting("last_protocol", 2);
             app.LoadPar(App.Par);
             Assert.Equal("Parameters loaded successfully!", app.Answer());
+            // Connecting reads the dongle again, so the level is granted once connected.
+            keys.device = DeviceTests.Connect(app);
             Dongle(1);
             Later("controlUnitExchangeToolStripMenuItem_Click");
             Assert.Equal("Successful write of parameters!", app.Answer(DialogResult.OK, 20000));
