@@ -190,17 +190,10 @@ namespace FenviRa.Tests
         public void LayoutIsStoredPerVersionOnlineAndRestoredOnLoad()
         {
             App.Setting("Windows", null);
-            Form_BluetoothConnection bt = (Form_BluetoothConnection)App.Get(App.Main, "BluetoothConnection");
-            using (new Device())
+            using (DeviceTests.Connect(app))
             {
-                app.Ui(() => App.Call(bt, "button_scanBT_Click", null, EventArgs.Empty));
-                ComboBox list = (ComboBox)App.Get(bt, "comboBox_BTdevices");
-                App.Until(() => app.Ui(() => list.Items.Count) == 1);
-                app.Ui(() => { list.SelectedIndex = 0; App.Call(bt, "button_connectBT_Click", null, EventArgs.Empty); });
-                App.Until(() => app.Ui(() => Field<int>("com_status")) == 2, 20000);
                 app.View("xNastaveni");
-                app.Ui(() => App.Call(bt, "button_connectBT_Click", null, EventArgs.Empty));
-                App.Until(() => app.Ui(() => ((ToolStripItem)App.Get(App.Main, "toolStripStatusLabelConnection")).Text == "Offline" && !Field<bool>("connected") && !Field<bool>("keyPressed")));
+                DeviceTests.Disconnect(app);
             }
             string stored = ((StringCollection)App.Setting("Windows")).Cast<string>().Single();
             Assert.StartsWith("2201;;2;400;500;", stored);

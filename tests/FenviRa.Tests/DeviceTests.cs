@@ -79,10 +79,14 @@ namespace FenviRa.Tests
         }
         void Connect(string par = null) { device = Connect(app, par); }
 
-        void Disconnect()
+        void Disconnect() { Disconnect(app); }
+
+        /// <summary>Presses Disconnect and waits until the program is offline.</summary>
+        internal static void Disconnect(App app)
         {
-            Press(app, "connect");
-            Wait(() => Text("toolStripStatusLabelConnection") == "Offline" && !Field<bool>("connected") && !Field<bool>("keyPressed"));
+            if (app.Ui(() => App.Main.com_protocol) != 0)
+                Press(app, "connect");
+            App.Until(() => app.Ui(() => Text("toolStripStatusLabelConnection") == "Offline" && !Field<bool>("connected") && !Field<bool>("keyPressed")));
         }
 
         [Fact]

@@ -94,13 +94,7 @@ namespace FenviRa.Tests
 
         internal static void Disconnect(App app, Device device)
         {
-            App.Until(() => app.Ui(() =>
-            {
-                // Pressed again if the link came back after the first press (a reconnect in flight).
-                if (App.Main.com_protocol == 2 && !M<bool>("keyPressed"))
-                    App.Call(DeviceTests.Bt, "button_connectBT_Click", null, EventArgs.Empty);
-                return Text("toolStripStatusLabelConnection") == "Offline" && !M<bool>("connected") && !M<bool>("keyPressed");
-            }));
+            DeviceTests.Disconnect(app);
             device.Dispose();
         }
 
