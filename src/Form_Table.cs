@@ -2687,11 +2687,14 @@ namespace FenviRa
         {
             try
             {
-                // After an edit ends, the current cell returns one column to the left. If that
-                // fails, for example from column 0, the handler unsubscribes.
+                // After an edit ends, the current cell returns one column to the left.
                 dataGridView1.CurrentCell = dataGridView1.Rows[CurRow].Cells[CurCol - 1];
             }
-            catch { dataGridView1.CellEndEdit -= dataGridView1_CellEndEdit; }
+            catch { }
+            // Each subscription serves the edit it was made for. .NET refuses the move above while
+            // the current cell changes, and the handler left there; Mono allows it, and a handler
+            // kept for later edits would put the last read values back over the typed text.
+            dataGridView1.CellEndEdit -= dataGridView1_CellEndEdit;
         }
 
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -169,29 +170,60 @@ namespace FenviRa.Tests
             app.View("xMereni");
         }
 
+        /// <summary>
+        /// Clicks a value cell and types into its editor with real key presses, as a person does:
+        /// xdotool sends them through X, and Mono hands them to the focused control. Enter is
+        /// released a moment after it is pressed.
+        /// </summary>
+        void Type(string table, int row, string text)
+        {
+            Point cell = app.Ui(() =>
+            {
+                DataGridView grid = ((Form_Table)app.Window(table)).dataGridView1;
+                Rectangle r = grid.GetCellDisplayRectangle(1, row, false);
+                return grid.PointToScreen(new Point(r.X + r.Width / 2, r.Y + r.Height / 2));
+            });
+            Xdotool("mousemove " + cell.X + " " + cell.Y + " click 1 sleep 0.5 key ctrl+a BackSpace");
+            if (text != "") Xdotool("type --delay 30 \"" + text + "\"");
+            Xdotool("keydown Return sleep 0.15 keyup Return");
+        }
+        static void Xdotool(string arguments) { Process.Start(new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false }).WaitForExit(); }
+
         [Fact]
-        public void ChangedSetpointIsAskedWrittenReadBackAndStamped()
+        public void TypedValueIsAskedWrittenReadBackAndStamped()
         {
             Connect();
+            App.Setting("ConfirmChange", true);
             app.View("xNastaveni");
-            app.View("xZarizeni");
-            App.Until(() => Shown("xNastaveni", 0) == "400.0");
-            // What the table sends when 410 is entered in the voltage setpoint.
-            Write("64", "01", "1004", true);
+            App.Until(() => Shown("xNastaveni", 5) == "10");
+            // A number edited first: No leaves the unit as it is.
+            Type("xNastaveni", 0, "401");
+            Assert.Equal("Change value?", app.Answer(DialogResult.No));
+            // Ramp time (E, write address 6405) takes the typed text, not the last value read.
+            Type("xNastaveni", 5, "12");
             Assert.Equal("Change value?", app.Answer(DialogResult.Yes));
-            App.Until(() => Shown("xNastaveni", 0) == "410.0");
-            // The device's log reaches the test a moment later.
-            App.Until(() => Sent("640006011004"));
+            App.Until(() => Sent("64000605000C"));
+            App.Until(() => Shown("xNastaveni", 5) == "12");
             string today = DateTime.Now.ToString("dd.MM.yyyy");
             App.Until(() => Sent("66000C03" + today) && Sent("66000C04" + Text("toolStripStatusLabelKeyNumber").PadRight(10)));
-            App.Until(() => Shown("xZarizeni", 2) == today);
-
-            // No leaves the unit as it is.
-            Write("64", "01", "0FB4", true);
-            app.Answer(DialogResult.No);
-            System.Threading.Thread.Sleep(500);
-            Assert.False(Sent("640006010FB4"));
+            Assert.False(Sent("64000601"));
+            // An empty field sends nothing; without Confirm change the value goes at once.
+            Type("xNastaveni", 5, "");
+            Assert.Empty(app.AnswerAll(1000));
+            Assert.Equal(1, Count("640006"));
+            App.Setting("ConfirmChange", false);
+            Type("xNastaveni", 5, "15");
+            App.Until(() => Sent("64000605000F"));
+            Assert.Equal(2, Count("640006"));
             app.View("xNastaveni");
+
+            // A text (write SID 66) is padded to 10 characters.
+            app.View("xZarizeni");
+            App.Until(() => Shown("xZarizeni", 2) == today);
+            Type("xZarizeni", 4, "VODARNA 2");
+            App.Until(() => Sent("66000C05VODARNA 2 "));
+            App.Until(() => Shown("xZarizeni", 4) == "VODARNA 2 ");
+            App.Setting("ConfirmChange", true);
             app.View("xZarizeni");
         }
 
