@@ -1922,6 +1922,9 @@ namespace FenviRa
             }
             // The header font uses the default point unit, unlike the pixel-sized row fonts.
             dataGridView1.ColumnHeadersDefaultCellStyle.Font = new Font("Arial", size);
+            // .NET sizes the AutoSize header row to its font and only keeps this height; Mono
+            // keeps the first height, too low for a bigger font's captions.
+            dataGridView1.ColumnHeadersHeight = dataGridView1.ColumnHeadersDefaultCellStyle.Font.Height + 10;
             resizeObjects();
         }
 

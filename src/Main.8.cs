@@ -32,7 +32,7 @@ namespace FenviRa
 
                 // pokud neplati podminka je uz databaze naimportovana a potrebuju prepsat na stejne jmeno
                 File.Copy(openFileDialog_importDatabase.FileName, (Directory.GetCurrentDirectory() + @"\Databases\" +
-                    openFileDialog_importDatabase.FileName.Split('\\').Last()));
+                    openFileDialog_importDatabase.FileName.Split('\\', '/').Last()));
                 rs = Directory.Exists(Directory.GetCurrentDirectory() + @"\Databases\" +
                     openFileDialog_importDatabase.FileName);
                 ShowErrorDialog(labels[0], labels[13],3);
@@ -44,9 +44,9 @@ namespace FenviRa
                 // File.Copy without overwrite throws when a file of that name already exists, so
                 // this branch deletes it and copies again; a second failure only shows an error.
                 File.Delete(Directory.GetCurrentDirectory() + @"\Databases\" +
-                    openFileDialog_importDatabase.FileName.Split('\\').Last());
+                    openFileDialog_importDatabase.FileName.Split('\\', '/').Last());
                 File.Copy(openFileDialog_importDatabase.FileName, (Directory.GetCurrentDirectory() + @"\Databases\" +
-                    openFileDialog_importDatabase.FileName.Split('\\').Last()));
+                    openFileDialog_importDatabase.FileName.Split('\\', '/').Last()));
                     ShowErrorDialog(labels[0], labels[13], 3);
                 }
                 catch

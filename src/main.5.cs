@@ -759,7 +759,7 @@ namespace FenviRa
             {
                 if (Form_table[i] != null)
                 {
-                    Form_table[i].FormBorderStyle = FormBorderStyle.Sizable;
+                    if (Form_table[i].FormBorderStyle != FormBorderStyle.Sizable) Form_table[i].FormBorderStyle = FormBorderStyle.Sizable;
                     Form_table[i].Dock = DockStyle.None;
 
                     // Přidaní vytvořeného formu do workspace vnitřního okna (panel_Container)
@@ -876,7 +876,7 @@ namespace FenviRa
             {
                 if (Form_table[i] != null)
                 {
-                    Form_table[i].FormBorderStyle = FormBorderStyle.Sizable;
+                    if (Form_table[i].FormBorderStyle != FormBorderStyle.Sizable) Form_table[i].FormBorderStyle = FormBorderStyle.Sizable;
                     Form_table[i].Dock = DockStyle.None;
 
                     // Přidaní vytvořeného formu do workspace vnitřního okna (panel_Container)
@@ -1021,7 +1021,7 @@ namespace FenviRa
             {
                 if (Form_table[i] != null)
                 {
-                    Form_table[i].FormBorderStyle = FormBorderStyle.Sizable;
+                    if (Form_table[i].FormBorderStyle != FormBorderStyle.Sizable) Form_table[i].FormBorderStyle = FormBorderStyle.Sizable;
                     Form_table[i].Dock = DockStyle.None;
 
                     // Přidaní vytvořeného formu do workspace vnitřního okna (panel_Container)

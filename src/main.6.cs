@@ -117,6 +117,10 @@ namespace FenviRa
                 }
                 else
                 {
+                    // While a dialog is shown (a file dialog's FileOk), Mono disables every open
+                    // form, child windows and the main form too, and ignores their Close; .NET
+                    // leaves them enabled.
+                    for (Control c = f; c != null; c = c.Parent) c.Enabled = true;
                     f.Close();
                 }
             }

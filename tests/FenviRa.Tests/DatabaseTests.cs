@@ -136,17 +136,18 @@ namespace FenviRa.Tests
             app.Ui(() => Assert.All(Open(), f => Assert.False(f.InvokeRequired)));
             Assert.Equal(new[] { "aGraf", "xMereni", "xNastaveni", "xZarizeni" }, Open().Select(f => f.Name));
 
-            // Before any border change: Mono's child windows lose their frame and then their minimize.
-            app.Click("minimizeAllToolStripMenuItem_Click");
-            app.Ui(() => Assert.All(Open(), f => Assert.Equal(FormWindowState.Minimized, f.WindowState)));
-
             // Sizes are left out: Mono grows a child window by its frame once its border style is set.
             Size area = app.Ui(() => Field<TabControl>("tabControl_Containter").Size);
             Assert.Equal(Enumerable.Range(1, 4).Select(i => new Point(30 * i, 30 * i)), Arrange("cascadeToolStripMenuItem_Click"));
+            // Each keeps its title bar above its client area.
+            app.Ui(() => Assert.All(Open(), f => Assert.InRange(f.PointToScreen(Point.Empty).Y - f.Parent.PointToScreen(f.Location).Y, 18, 40)));
             int w = area.Width / 2, h = area.Height / 2;
             Assert.Equal(new[] { new Point(0, 0), new Point(w, 0), new Point(0, h), new Point(w, h) }, Arrange("horizontalyToolStripMenuItem_Click"));
             w = area.Width / 4;
             Assert.Equal(Enumerable.Range(0, 4).Select(i => new Point(w * i, 0)), Arrange("tileVerticallyToolStripMenuItem_Click"));
+
+            app.Click("minimizeAllToolStripMenuItem_Click");
+            app.Ui(() => Assert.All(Open(), f => Assert.Equal(FormWindowState.Minimized, f.WindowState)));
 
             app.Ui(() => Table(app, "xMereni").dataGridView1.Columns[1].Width = 20);
             app.Click("arrangeMinimalizedToolStripMenuItem_Click");
@@ -216,16 +217,22 @@ namespace FenviRa.Tests
             App.Until(() => app.Ui(() => Field<string[]>("loadData").Contains("630101001004")));
             app.Ui(() => Assert.Equal(Color.DodgerBlue, Table(app, "xNastaveni").dataGridView1[1, 0].Style.ForeColor));
 
-            string saved = Path.GetTempFileName();
+            // Saved and loaded through the file dialogs with the window open: each closes it.
+            string saved = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".par");
             temp.Add(saved);
-            app.Ui(() =>
-            {
-                SaveFileDialog dialog = Field<SaveFileDialog>("saveFileDialog_savePar");
-                dialog.FileName = saved;
-                App.Call(App.Main, "saveFileDialog_savePar_FileOk", dialog, new System.ComponentModel.CancelEventArgs());
-            });
-            Assert.Equal(new[] { "Parameters save successfuly!" }, app.AnswerAll(1000));
+            App.Main.BeginInvoke(new Action(() => App.Call(App.Main, "saveParametresToolStripMenuItem_Click", null, EventArgs.Empty)));
+            app.FileDialog(saved);
+            Assert.Equal("Parameters save successfuly!", app.Answer());
+            Assert.Null(app.Window("xNastaveni"));
             Assert.Contains("01=01001004", File.ReadAllLines(saved));
+
+            app.View("xNastaveni");
+            App.Main.BeginInvoke(new Action(() => App.Call(App.Main, "loadParametresToolStripMenuItem_Click", null, EventArgs.Empty)));
+            app.FileDialog(App.Par);
+            Assert.Equal("Parameters loaded successfully!", app.Answer());
+            Assert.Null(app.Window("xNastaveni"));
+            app.View("xNastaveni");
+            app.Ui(() => Assert.Equal("400.0", Shown(Table(app, "xNastaveni"), 0)));
 
             Assert.Contains("Parameters loaded successfully!", Load(app, saved));
             app.View("xNastaveni");
@@ -243,13 +250,9 @@ namespace FenviRa.Tests
             {
                 for (int i = 0; i < 2; i++)
                 {
-                    app.Ui(() =>
-                    {
-                        OpenFileDialog dialog = Field<OpenFileDialog>("openFileDialog_importDatabase");
-                        // As Windows gives it; MONO_IOMAP resolves the backslashes.
-                        dialog.FileName = source.Replace('/', '\\');
-                        App.Call(App.Main, "openFileDialog_importDatabase_FileOk", dialog, new System.ComponentModel.CancelEventArgs());
-                    });
+                    // Through the file dialog, which gives a path with '/'.
+                    App.Main.BeginInvoke(new Action(() => App.Call(App.Main, "importDatasemToolStripMenuItem_Click", null, EventArgs.Empty)));
+                    app.FileDialog(source);
                     Assert.Equal(new[] { "Successful database import!" }, app.AnswerAll(1000));
                     Assert.Equal(File.ReadAllBytes(source), File.ReadAllBytes(target));
                 }
@@ -269,9 +272,12 @@ namespace FenviRa.Tests
             app.Click("biggerToolStripMenuItem_Click");
             app.Ui(() =>
             {
-                DataGridViewRow row = Table(app, "xNastaveni").dataGridView1.Rows[0];
+                DataGridView grid = Table(app, "xNastaveni").dataGridView1;
+                DataGridViewRow row = grid.Rows[0];
                 Assert.Equal(32f, row.DefaultCellStyle.Font.Size);
                 Assert.Equal(42, row.Height);
+                // The header row grows with its captions' font, or they are not drawn.
+                Assert.True(grid.ColumnHeadersHeight > grid.ColumnHeadersDefaultCellStyle.Font.Height);
             });
             Assert.Equal(32, App.Setting("Font"));
             app.Click("smallToolStripMenuItem_Click");

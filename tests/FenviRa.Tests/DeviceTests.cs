@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -171,9 +170,8 @@ namespace FenviRa.Tests
         }
 
         /// <summary>
-        /// Clicks a value cell and types into its editor with real key presses, as a person does:
-        /// xdotool sends them through X, and Mono hands them to the focused control. Enter is
-        /// released a moment after it is pressed.
+        /// Clicks a value cell and types into its editor with real key presses, as a person does.
+        /// Enter is released a moment after it is pressed.
         /// </summary>
         void Type(string table, int row, string text)
         {
@@ -183,11 +181,10 @@ namespace FenviRa.Tests
                 Rectangle r = grid.GetCellDisplayRectangle(1, row, false);
                 return grid.PointToScreen(new Point(r.X + r.Width / 2, r.Y + r.Height / 2));
             });
-            Xdotool("mousemove " + cell.X + " " + cell.Y + " click 1 sleep 0.5 key ctrl+a BackSpace");
-            if (text != "") Xdotool("type --delay 30 \"" + text + "\"");
-            Xdotool("keydown Return sleep 0.15 keyup Return");
+            App.Xdotool("mousemove " + cell.X + " " + cell.Y + " click 1 sleep 0.5 key ctrl+a BackSpace");
+            if (text != "") App.Xdotool("type --delay 30 \"" + text + "\"");
+            App.Xdotool("keydown Return sleep 0.15 keyup Return");
         }
-        static void Xdotool(string arguments) { Process.Start(new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false }).WaitForExit(); }
 
         [Fact]
         public void TypedValueIsAskedWrittenReadBackAndStamped()
