@@ -30,17 +30,27 @@ namespace Windows.Devices.Bluetooth
 
         /// <summary>
         /// Connects to the device stand-in; the answer is its Nordic UART service, or Unreachable.
+        /// As from a real device, it comes later than the call: through the caller's
+        /// synchronization context, never before the caller's handler has returned.
         /// </summary>
         public Task<GattDeviceServicesResult> GetGattServicesAsync()
         {
-            return Task.Run(() =>
+            SynchronizationContext caller = SynchronizationContext.Current ?? new SynchronizationContext();
+            TaskCompletionSource<GattDeviceServicesResult> answer = new TaskCompletionSource<GattDeviceServicesResult>();
+            Task.Run(() =>
             {
                 TcpClient client = DeviceLink.Connect(CONNECT_TIMEOUT);
+                GattDeviceServicesResult result;
                 if (client == null)
-                    return new GattDeviceServicesResult(GattCommunicationStatus.Unreachable, new List<GattDeviceService>());
-                link = new DeviceLink(client);
-                return new GattDeviceServicesResult(GattCommunicationStatus.Success, new List<GattDeviceService> { link.Service });
+                    result = new GattDeviceServicesResult(GattCommunicationStatus.Unreachable, new List<GattDeviceService>());
+                else
+                {
+                    link = new DeviceLink(client);
+                    result = new GattDeviceServicesResult(GattCommunicationStatus.Success, new List<GattDeviceService> { link.Service });
+                }
+                caller.Post(state => answer.SetResult(result), null);
             });
+            return answer.Task;
         }
 
         public void Dispose()
