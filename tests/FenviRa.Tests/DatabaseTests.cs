@@ -131,7 +131,9 @@ namespace FenviRa.Tests
         {
             Load(app, App.Par);
             app.Click("openAllToolStripMenuItem_Click");
-            App.Until(() => Open().Length == 4 && app.Ui(() => Open().All(f => f.Visible)));
+            // Open all runs on a worker thread, which places each window after showing it.
+            Func<Point> last = () => new Point(30 * (Field<int>("activeWindow") + 1), 30 * (Field<int>("activeWindow") + 1));
+            App.Until(() => Open().Length == 4 && app.Ui(() => Open().All(f => f.Visible) && Open().Last().Location == last()));
             // Opened from a worker thread, the windows still belong to the UI thread.
             app.Ui(() => Assert.All(Open(), f => Assert.False(f.InvokeRequired)));
             Assert.Equal(new[] { "aGraf", "xMereni", "xNastaveni", "xZarizeni" }, Open().Select(f => f.Name));

@@ -397,6 +397,9 @@ namespace FenviRa.Tests
             Timers.Timer timeout = Field<Timers.Timer>("TimerTimeout");
             double interval = timeout.Interval;
             Func<string, char, int, CMD> read = (address, rate, ms) => new CMD { readCMD = address, ReadFrequency = rate, TimeoutRead = ms };
+            // The test packs in place of a tick: no tick runs meanwhile (each one takes this lock).
+            object tick = Field<Timers.Timer>("SendData");
+            System.Threading.Monitor.Enter(tick);
             try
             {
                 string body = "\x1b" + "60003C" + "6101610261036101610261036101610261036101" + "63016302630163026301";
@@ -415,6 +418,7 @@ namespace FenviRa.Tests
             {
                 app.Ui(() => { App.Set(App.Main, "cmd", saved); App.Set(App.Main, "lastOne", 0); App.Set(App.Main, "lastZero", 0); });
                 timeout.Interval = interval;
+                System.Threading.Monitor.Exit(tick);
             }
         }
     }
