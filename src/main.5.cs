@@ -153,10 +153,15 @@ namespace FenviRa
             SendData.Interval = 2;
             // These are System.Timers.Timer instances, so their Elapsed handlers run off the UI
             // thread. The show* helpers therefore go through BeginInvoke.
-            // Elapsed comes every 2 ms on a pool thread, whether or not the last tick is done. Two
-            // ticks in one state sent its request twice, and a late one cleared CUnumber after
-            // DataRX had read it; so a tick that finds another one running is skipped.
-            SendData.Elapsed += (timer, elapsed) => { if (System.Threading.Monitor.TryEnter(SendData)) try { SendData_Tick(timer, elapsed); } finally { System.Threading.Monitor.Exit(SendData); } };
+            // Elapsed comes every 2 ms on a pool thread, whether or not the last tick has finished.
+            // Ticks that overlapped ran one state twice, and a late one cleared CUnumber after
+            // DataRX had read it. A tick that finds another one running is skipped.
+            SendData.Elapsed += (timer, elapsed) =>
+            {
+                if (!System.Threading.Monitor.TryEnter(SendData)) return;
+                try { SendData_Tick(timer, elapsed); }
+                finally { System.Threading.Monitor.Exit(SendData); }
+            };
             SendData.Start();
 
             //timeout pro rozhraní
