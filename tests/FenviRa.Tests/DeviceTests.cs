@@ -341,6 +341,8 @@ namespace FenviRa.Tests
             App.Until(() => Shown("xNastaveni", 0) == "410.0");
             DataGridView grid = ((Form_Table)app.Window("xNastaveni")).dataGridView1;
             Func<bool> yellow = () => grid[6, 0].Style.BackColor == Color.Yellow && grid[7, 0].Style.BackColor == Color.Yellow;
+            // The read-back shows the value a tick before the write state ends; Show acts only after.
+            Wait(() => Field<int>("com_status") == 2);
             app.Click("zobrazitToolStripMenuItem_Click");
             App.Until(() => Shown("xNastaveni", 0, 7) == "400.0");
             Wait(yellow);
