@@ -50,6 +50,8 @@ namespace FenviRa.Tests
                 app.Click("englishToolStripMenuItem_Click");
             }
             app.Ui(() => Assert.Equal("File", Item("fileToolStripMenuItem").Text));
+            // The key check, every 5 s, captions the user again.
+            App.Until(() => app.Ui(() => Item("toolStripStatusLabelUser").Text) == "User");
         }
     }
 }
