@@ -222,14 +222,14 @@ namespace FenviRa.Tests
             // Saved and loaded through the file dialogs with the window open: each closes it.
             string saved = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".par");
             temp.Add(saved);
-            App.Main.BeginInvoke(new Action(() => App.Call(App.Main, "saveParametresToolStripMenuItem_Click", null, EventArgs.Empty)));
+            app.ClickLater("saveParametresToolStripMenuItem_Click");
             app.FileDialog(saved);
             Assert.Equal("Parameters save successfuly!", app.Answer());
             Assert.Null(app.Window("xNastaveni"));
             Assert.Contains("01=01001004", File.ReadAllLines(saved));
 
             app.View("xNastaveni");
-            App.Main.BeginInvoke(new Action(() => App.Call(App.Main, "loadParametresToolStripMenuItem_Click", null, EventArgs.Empty)));
+            app.ClickLater("loadParametresToolStripMenuItem_Click");
             app.FileDialog(App.Par);
             Assert.Equal("Parameters loaded successfully!", app.Answer());
             Assert.Null(app.Window("xNastaveni"));
@@ -253,7 +253,7 @@ namespace FenviRa.Tests
                 for (int i = 0; i < 2; i++)
                 {
                     // Through the file dialog, which gives a path with '/'.
-                    App.Main.BeginInvoke(new Action(() => App.Call(App.Main, "importDatasemToolStripMenuItem_Click", null, EventArgs.Empty)));
+                    app.ClickLater("importDatasemToolStripMenuItem_Click");
                     app.FileDialog(source);
                     Assert.Equal(new[] { "Successful database import!" }, app.AnswerAll(1000));
                     Assert.Equal(File.ReadAllBytes(source), File.ReadAllBytes(target));

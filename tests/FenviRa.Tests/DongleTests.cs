@@ -42,21 +42,8 @@ namespace FenviRa.Tests
         }
 
         void Click(string item) { app.Click(item + "ToolStripMenuItem_Click"); }
-        void Later(string handler) { App.Main.BeginInvoke(new Action(() => App.Call(App.Main, handler, null, EventArgs.Empty))); }
         static bool Checked(string item) { return KeyTests.M<ToolStripMenuItem>(item + "ToolStripMenuItem").Image != null; }
         static Form_Table Table(App app, string name) { return (Form_Table)app.Window(name); }
-
-        /// <summary>Types a file name into the file dialog on screen and presses its button.</summary>
-        void FileDialog(string path, string button)
-        {
-            Form dialog = null;
-            App.Until(() => (dialog = app.Ui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm" && f.Visible))) != null);
-            app.Ui(() =>
-            {
-                dialog.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-                dialog.Controls.OfType<Button>().First(b => b.Text == button).PerformClick();
-            });
-        }
 
         [Fact]
         public void RawDataShowsColumn4InEveryOpenTableAndOffHidesIt()
@@ -147,7 +134,7 @@ namespace FenviRa.Tests
             app.View("xNastaveni");
             Dongle(3, true);
             Form_SWkeyLevel level = KeyTests.M<Form_SWkeyLevel>("SWkeyLevelDialog");
-            Later("setSWKeyToolStripMenuItem_Click");
+            app.ClickLater("setSWKeyToolStripMenuItem_Click");
             App.Until(() => app.Ui(() => level.Visible));
             app.Ui(() => { ((ComboBox)App.Get(level, "comboBox_level")).SelectedIndex = 1; ((Button)App.Get(level, "button_OK")).PerformClick(); });
             App.Until(() => app.Ui(() => App.Main.setSWkeyEN));
@@ -166,11 +153,11 @@ namespace FenviRa.Tests
 
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".swk");
             Form_SWkey save = KeyTests.M<Form_SWkey>("SWkey_dialog");
-            Later("saveSWKeyToolStripMenuItem_Click");
+            app.ClickLater("saveSWKeyToolStripMenuItem_Click");
             App.Until(() => app.Ui(() => save.Visible));
             app.Ui(() => ((DateTimePicker)App.Get(save, "dateTimePicker_validity")).Value = DateTime.Today.AddDays(10));
             App.Main.BeginInvoke(new Action(() => ((Button)App.Get(save, "button_save")).PerformClick()));
-            FileDialog(path, "Save");
+            app.FileDialog(path);
             App.Until(() => app.Ui(() => !save.Visible && !App.Main.setSWkeyEN));
             app.Ui(() => Assert.False(table.dataGridView1.Columns[5].Visible || Checked("setSWKey")));
             Assert.True(File.Exists(path));
@@ -197,7 +184,7 @@ namespace FenviRa.Tests
         {
             Dongle(3);
             App.Setting("usedSWkey", new StringCollection { "20261214093000;20261214" });
-            Later("deleteSWKeyHistoryToolStripMenuItem_Click");
+            app.ClickLater("deleteSWKeyHistoryToolStripMenuItem_Click");
             Assert.Equal("Completed", app.Answer());
             App.Call(App.Settings, "Reload");
             Assert.Empty((StringCollection)App.Setting("usedSWkey"));
@@ -211,7 +198,7 @@ namespace FenviRa.Tests
             // Connecting reads the dongle again, so the level is granted once connected.
             keys.device = DeviceTests.Connect(app);
             Dongle(1);
-            Later("controlUnitExchangeToolStripMenuItem_Click");
+            app.ClickLater("controlUnitExchangeToolStripMenuItem_Click");
             Assert.Equal("Successful write of parameters!", app.Answer(DialogResult.OK, 20000));
             Func<string, bool> sent = request => { lock (keys.device.Log) return keys.device.Log.Any(line => line.StartsWith(request)); };
             App.Until(() => sent("6C000201"));

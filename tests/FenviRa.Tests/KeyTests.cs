@@ -120,7 +120,7 @@ namespace FenviRa.Tests
         public void AboutShowsTheNameAndVersionAndOkClosesIt()
         {
             Form about = M<Form>("form_About");
-            App.Main.BeginInvoke(new Action(() => App.Call(App.Main, "aboutToolStripMenuItem_Click", null, EventArgs.Empty)));
+            app.ClickLater("aboutToolStripMenuItem_Click");
             App.Until(() => app.Ui(() => about.Visible));
             app.Ui(() =>
             {
@@ -192,7 +192,7 @@ namespace FenviRa.Tests
             string otherUnit = Key(CustomerPar("numberCU=0000012345", "numberCU=0000099999"), 0, DateTime.Today);
             string garbage = Temp("not a key\r\n");
 
-            App.Main.BeginInvoke(new Action(() => App.Call(App.Main, "loadSWKeyToolStripMenuItem_Click", null, EventArgs.Empty)));
+            app.ClickLater("loadSWKeyToolStripMenuItem_Click");
             Assert.Equal("No device connected!", app.Answer());
 
             Connect();
