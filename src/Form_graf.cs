@@ -126,6 +126,13 @@ namespace FenviRa
             lastIndex = Points.Count - 1;
         }
 
+        // Mono raises Load again whenever the window is made anew (a border style change does
+        // that, e.g. on moving into a tab); Initialize, which sets CurrentValues, runs once.
+        protected override void OnLoad(EventArgs e)
+        {
+            if (CurrentValues == null) base.OnLoad(e);
+        }
+
         private void Form_graf_Load(object sender, EventArgs e)
         {
             Initialize();

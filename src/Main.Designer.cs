@@ -189,6 +189,7 @@ namespace FenviRa
             this.toolStripStatusLabelDatabaseVersion = new System.Windows.Forms.ToolStripStatusLabel();
             this.toolStripStatusLabelKeyNumber = new System.Windows.Forms.ToolStripStatusLabel();
             this.toolStripStatusLabelUser = new System.Windows.Forms.ToolStripStatusLabel();
+            this.panel_Workspace = new System.Windows.Forms.Panel();
             this.panel_Container = new System.Windows.Forms.Panel();
             this.tabControl_Containter = new System.Windows.Forms.TabControl();
             this.button_mode = new System.Windows.Forms.Button();
@@ -204,6 +205,7 @@ namespace FenviRa
             this.menuStrip2.SuspendLayout();
             this.menuStrip1.SuspendLayout();
             this.statusStrip1.SuspendLayout();
+            this.panel_Workspace.SuspendLayout();
             this.panel_Container.SuspendLayout();
             this.panel_error.SuspendLayout();
             this.panel_warning.SuspendLayout();
@@ -698,6 +700,15 @@ namespace FenviRa
             this.toolStripStatusLabelUser.Text = "";
             this.toolStripStatusLabelUser.Margin = new System.Windows.Forms.Padding(0, 3, 20, 2);
             // 
+            // panel_Workspace
+            // 
+            // The minimise handlers of the child windows send panel_Container to the back; as the
+            // only control here it stays below the menus and bars, which dock first among Main's.
+            this.panel_Workspace.Controls.Add(this.panel_Container);
+            this.panel_Workspace.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.panel_Workspace.Name = "panel_Workspace";
+            this.panel_Workspace.TabIndex = 3;
+            // 
             // panel_Container
             // 
             this.panel_Container.Controls.Add(this.tabControl_Containter);
@@ -787,7 +798,7 @@ namespace FenviRa
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(1000, 700);
-            this.Controls.Add(this.panel_Container);
+            this.Controls.Add(this.panel_Workspace);
             this.Controls.Add(this.textBox_receiveTime);
             this.Controls.Add(this.button_mode);
             this.Controls.Add(this.panel_warning);
@@ -806,6 +817,7 @@ namespace FenviRa
             this.menuStrip1.PerformLayout();
             this.statusStrip1.ResumeLayout(false);
             this.statusStrip1.PerformLayout();
+            this.panel_Workspace.ResumeLayout(false);
             this.panel_Container.ResumeLayout(false);
             this.panel_error.ResumeLayout(false);
             this.panel_warning.ResumeLayout(false);
@@ -886,6 +898,7 @@ namespace FenviRa
         public System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabelDatabaseVersion;
         private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabelKeyNumber;
         private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabelUser;
+        private System.Windows.Forms.Panel panel_Workspace;
         public System.Windows.Forms.Panel panel_Container;
         public System.Windows.Forms.TabControl tabControl_Containter;
         private System.Windows.Forms.Button button_mode;

@@ -16,6 +16,7 @@ namespace FenviRa.Tests
         readonly Form_graf graf;
         readonly Chart chart;
         readonly string path = Path.GetTempFileName();
+        readonly object windows = App.Setting("Windows");
 
         public ChartTests(App app)
         {
@@ -34,6 +35,7 @@ namespace FenviRa.Tests
             App.Until(() => DeviceTests.Text("toolStripStatusLabelConnection") == "Offline" && !app.Ui(() => DeviceTests.Field<bool>("keyPressed") || DeviceTests.Field<bool>("connected")));
             App.Setting("BT_last_device", "");
             App.Setting("last_protocol", 0);
+            App.Setting("Windows", windows);
             File.Delete(path);
         }
 
@@ -81,6 +83,22 @@ namespace FenviRa.Tests
                 App.Call(graf, "resetToolStripMenuItem_Click", null, EventArgs.Empty);
                 Assert.All(chart.Series, s => Assert.Empty(s.Points));
             });
+        }
+
+        [Fact]
+        public void MovingIntoTabsAndBackKeepsOneLineAndItsPoints()
+        {
+            // With a stored layout, Tab control off takes the windows out of their tabs again.
+            App.Setting("Windows", new System.Collections.Specialized.StringCollection());
+            App.Until(() => Points(0).Length > 2);
+            int drawn = Points(0).Length;
+            for (int i = 0; i < 4; i++)
+            {
+                app.Click("tabControlToolStripMenuItem_Click");
+                Assert.Equal(i % 2 == 0 ? FormBorderStyle.None : FormBorderStyle.Sizable, app.Ui(() => graf.FormBorderStyle));
+            }
+            Assert.Equal(new[] { "2", "F2" }, app.Ui(() => chart.Series.Select(s => s.Name).ToArray()));
+            Assert.True(Points(0).Length >= drawn);
         }
 
         [Fact]

@@ -150,6 +150,9 @@ namespace FenviRa.Tests
 
             app.Click("minimizeAllToolStripMenuItem_Click");
             app.Ui(() => Assert.All(Open(), f => Assert.Equal(FormWindowState.Minimized, f.WindowState)));
+            // A minimise sends the container to the back; it and its tab strip stay below the mode bar.
+            Button mode = Field<Button>("button_mode");
+            app.Ui(() => Assert.True(Field<Panel>("panel_Container").PointToScreen(Point.Empty).Y >= mode.PointToScreen(new Point(0, mode.Height)).Y));
 
             app.Ui(() => Table(app, "xMereni").dataGridView1.Columns[1].Width = 20);
             app.Click("arrangeMinimalizedToolStripMenuItem_Click");
