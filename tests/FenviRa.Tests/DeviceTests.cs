@@ -314,7 +314,7 @@ namespace FenviRa.Tests
             Assert.Equal(new[] { "Parameters loaded successfully!" }, app.AnswerAll(2000));
             bool progress = false;
             app.Ui(() => App.Main.ProgressBarDialog.Shown += (s, e) => progress = true);
-            Later(() => App.Call(App.Main, "withRestrictionToolStripMenuItem_Click", null, EventArgs.Empty));
+            app.ClickLater("withRestrictionToolStripMenuItem_Click");
             Assert.Equal("Successful write of parameters!", app.Answer(DialogResult.OK, 20000));
             Assert.True(progress);
             App.Until(() => Sent("6C000201") && Sent("640006010FA0") && Sent("6C000200"));
@@ -323,7 +323,7 @@ namespace FenviRa.Tests
 
             app.LoadPar(Par("typ=220101", "typ=221101"));
             app.AnswerAll(2000);
-            Later(() => App.Call(App.Main, "withRestrictionToolStripMenuItem_Click", null, EventArgs.Empty));
+            app.ClickLater("withRestrictionToolStripMenuItem_Click");
             Assert.Equal("Parameters are intended for another device!\nParameter database version: 221101", app.Answer(DialogResult.OK, 20000));
             // A poll that ran while the link was dropped may mark it connected again, and its
             // loss then asks to reconnect (a race of the timer threads).
