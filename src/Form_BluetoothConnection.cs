@@ -250,6 +250,9 @@ namespace FenviRa
             // BT_Code: Example showing paired and non-paired
             aqsFilter = "(System.Devices.Aep.ProtocolId:=\"{bb7bb05e-5972-42b5-94fc-76eaa7084d49}\")";
 
+            // A scan started while the last one still runs stops that watcher first.
+            if (DeviceWatcherEN)
+                deviceWatcher.Stop();
             deviceWatcher = DeviceInformation.CreateWatcher(aqsFilter, requestedProperties, DeviceInformationKind.AssociationEndpoint);
             deviceWatcher.Added += DeviceWatcher_Added;
             // BT_Code: Example showing how to discover device removed
@@ -597,11 +600,12 @@ namespace FenviRa
             bluetoothLeDevice = await BluetoothLEDevice.FromIdAsync(deviceInfo.Id);
 
             // BT_Code: Get all the services of the device, each represented by a GattDeviceService.
-            GattDeviceServicesResult result = await bluetoothLeDevice.GetGattServicesAsync();
+            // A device out of range or unpaired comes back null and has no services.
+            GattDeviceServicesResult result = bluetoothLeDevice == null ? null : await bluetoothLeDevice.GetGattServicesAsync();
 
-            // If the service list cannot be read, everything is rolled back through disconnect and
-            // the buttons are restored.
-            if (result.Status == GattCommunicationStatus.Success)
+            // If the device or its service list cannot be read, everything is rolled back through
+            // disconnect and the buttons are restored.
+            if (result != null && result.Status == GattCommunicationStatus.Success)
             {
                 // BT_Code: Get all the child characteristics of the UART service.
                 services = result.Services;
@@ -671,7 +675,7 @@ namespace FenviRa
             }
 
             // Notifications are enabled and "Connected" is shown only when all four
-            // characteristics were found. The state updates below run either way.
+            // characteristics were found; without them the connection is rolled back as above.
             if (characteristic_write != null && characteristic_read_0 != null && characteristic_read_1 != null && characteristic_read_2 != null)
             {
                 // The descriptor writes are started without being awaited, so the handlers are
@@ -683,6 +687,14 @@ namespace FenviRa
                 characteristic_read_1.ValueChanged += Characteristic_ValueChanged_1;
                 characteristic_read_2.ValueChanged += Characteristic_ValueChanged_2;
                 SetText(textBox_state, Connected + deviceInfo.Name);
+            }
+            else
+            {
+                SetText(textBox_state, ConnectionError);
+                button_Enabled(button_connectBT, true);
+                Program.main.BT_icon_EN(true);
+                disconnect();
+                return;
             }
             
 
@@ -858,8 +870,9 @@ namespace FenviRa
                 catch { }
                 try
                 {
-                    // The services are disposed before the device that owns them.
-                    foreach (GattDeviceService service in services)
+                    // The services are disposed before the device that owns them; a device whose
+                    // services were never read has none.
+                    foreach (GattDeviceService service in services ?? new List<GattDeviceService>())
                     {
                         service.Dispose();
                     }
@@ -869,6 +882,8 @@ namespace FenviRa
                 catch { }
 
             }
+            // The next device is checked for its own characteristics, not this one's.
+            characteristic_write = characteristic_read_0 = characteristic_read_1 = characteristic_read_2 = null;
             SetText(textBox_state, DeviceName + ": " + DeviceName);
             Program.main.DisconnectBT();
             BTconnected = false;

@@ -214,8 +214,12 @@ namespace FenviRa
                     serialPort1.WriteBufferSize = 2048;
                     serialPort1.WriteTimeout = 200;
                     serialPort1.ReadTimeout = 200;
+                    // A connect after a disconnect subscribes again, so the handlers are taken off
+                    // first and each chunk and error arrives once.
+                    serialPort1.DataReceived -= serialPort1_DataReceived;
                     serialPort1.DataReceived += new System.IO.Ports.SerialDataReceivedEventHandler(serialPort1_DataReceived);
                     serialPort1.PortName = port;
+                    serialPort1.ErrorReceived -= SerialPort1_ErrorReceived;
                     serialPort1.ErrorReceived += SerialPort1_ErrorReceived;
 
                     // test existence portu 
@@ -268,6 +272,13 @@ namespace FenviRa
 
         private void SerialPort1_ErrorReceived(object sender, System.IO.Ports.SerialErrorReceivedEventArgs e)
         {
+            // The port raises this on its own thread; the count and the controls are handled on
+            // the UI thread.
+            if (Program.main.InvokeRequired)
+            {
+                Program.main.BeginInvoke(new MethodInvoker(() => SerialPort1_ErrorReceived(sender, e)));
+                return;
+            }
             // zvedni error filter
             error_filter++;
 
@@ -290,8 +301,13 @@ namespace FenviRa
         {
             try
             {
+                // The chosen port stays selected and saved if it is still listed, even when the
+                // list is closed without a choice.
+                string port = comboBox_connection.Text;
                 comboBox_connection.Items.Clear();
                 comboBox_connection.Items.AddRange(System.IO.Ports.SerialPort.GetPortNames());
+                comboBox_connection.SelectedItem = port;
+                comboBox_connection_TextChanged(sender, e);
             }
             catch (Exception)
             {

@@ -150,6 +150,24 @@ namespace FenviRa.Tests
         }
 
         [Fact]
+        public void SerialPortStaysChosenWhenItsListClosesWithoutAChoice()
+        {
+            Form serial = Field<Form>("SerialConnection");
+            ComboBox ports = (ComboBox)App.Get(serial, "comboBox_connection");
+            app.ClickLater("ToolStripMenuItem_Serial_Click");
+            Wait(() => serial.Visible);
+            string port = app.Ui(() => ports.Text);
+            Point list = app.Ui(() => ports.PointToScreen(new Point(ports.Width / 2, ports.Height / 2)));
+            App.Xdotool("mousemove " + list.X + " " + list.Y + " click 1 sleep 0.5 key Escape sleep 0.3");
+            try
+            {
+                Assert.Equal(port, app.Ui(() => ports.Text));
+                Assert.Equal(port, App.Setting("COM_port"));
+            }
+            finally { app.Ui(() => serial.Close()); }
+        }
+
+        [Fact]
         public void LiveValuesFollowTheDeviceAndTheWarningBitShowsThePanel()
         {
             Connect();
