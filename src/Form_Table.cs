@@ -884,8 +884,8 @@ namespace FenviRa
 
                         break;
                     case "XG":
-                        // XG stored values are parsed as decimal, not hex as for X.
-                        int value_tmp = int.Parse(value);
+                        // XG stored values are hex, as for X.
+                        int value_tmp = int.Parse(value, System.Globalization.NumberStyles.HexNumber);
 
                         if (col == 6)
                         {
@@ -940,6 +940,8 @@ namespace FenviRa
                         dataGridView_SetText(dataGridView1, value, row, col);
                         break;
                     case "G":
+                        // G stored values are hex, as for X.
+                        display_value_i = int.Parse(value, System.Globalization.NumberStyles.HexNumber);
                         if (col == 6)
                         {
                             checkBoxAndImage_tov_nast[row] = new CheckBoxAndImageCell();
@@ -1146,7 +1148,7 @@ namespace FenviRa
                     // resizeEN_timer sets resizeEN back 100 ms later.
                     resizeEN = false;
                     resizeEN_timer.Start();
-                    for (int i = 0; i < dataGridView1.RowCount - 1; i++)
+                    for (int i = 0; i < dataGridView1.RowCount; i++)
                     {
                         switch (control[i])
                         {
@@ -1644,7 +1646,7 @@ namespace FenviRa
                 {
                     value = (int.Parse(data.Substring(4, 4), System.Globalization.NumberStyles.HexNumber) + 0.005f) * koef[i] + offset[i];
                 }
-                if (koef[i] < 1)
+                else if (koef[i] < 1)
                 {
                     value = (int.Parse(data.Substring(4, 4), System.Globalization.NumberStyles.HexNumber) + 0.05f) * koef[i] + offset[i];
                 }
@@ -1665,7 +1667,9 @@ namespace FenviRa
                 // throws, and the cell keeps its previous image and text.
                 if (bar_value == 0) bar_value++;
 
-                ((TextAndImageCell)dataGridView1.Rows[i].Cells[1]).Image = resizeImage(Properties.Resources.progress_bar,
+                // Each read of the resource makes a new copy, freed once the bar is drawn from it.
+                using (Image progress_bar = Properties.Resources.progress_bar)
+                    ((TextAndImageCell)dataGridView1.Rows[i].Cells[1]).Image = resizeImage(progress_bar,
                             new Size(Convert.ToInt32(bar_value),
                             Properties.Settings.Default.Font + 8));
                 // The text always shows one decimal, whatever the row's koef.
@@ -1964,14 +1968,14 @@ namespace FenviRa
         private void dataGridView1_DataError(object sender, DataGridViewDataErrorEventArgs e)
         {
             // Only errors whose message contains "value is not valid" are handled. The cell value
-            // is added to the column's item list and the exception is suppressed.
+            // is added to the combo cell's item list and the exception is suppressed.
             if (e.Exception.Message.Contains("value is not valid"))
             {
                 Object enteredValue = dataGridView1.Rows[e.RowIndex].Cells[e.ColumnIndex].Value;
 
-                if (!((DataGridViewComboBoxColumn)dataGridView1.Columns[e.ColumnIndex]).Items.Contains(enteredValue))
+                if (!((DataGridViewComboBoxCell)dataGridView1[e.ColumnIndex, e.RowIndex]).Items.Contains(enteredValue))
                 {
-                    ((DataGridViewComboBoxColumn)dataGridView1.Columns[e.ColumnIndex]).Items.Add(enteredValue);
+                    ((DataGridViewComboBoxCell)dataGridView1[e.ColumnIndex, e.RowIndex]).Items.Add(enteredValue);
                     e.ThrowException = false;
                 }
             }
@@ -2014,8 +2018,10 @@ namespace FenviRa
                         nud.ValueChanged -= Nud_ValueChanged;
                         nud.ValueChanged += Nud_ValueChanged;
                         // KeyUp is added each time a number editor opens and removes itself when
-                        // it fires.
+                        // it fires; each is removed first so that it is added only once.
+                        dataGridView1.KeyUp -= DataGridView1_KeyUp;
                         dataGridView1.KeyUp += DataGridView1_KeyUp;
+                        dataGridView1.CellEndEdit -= dataGridView1_CellEndEdit;
                         dataGridView1.CellEndEdit += dataGridView1_CellEndEdit;
 
                         // Puts the caret after the last digit.
@@ -2316,7 +2322,8 @@ namespace FenviRa
             }
             if (control[CurRow].Equals("S"))
             {
-                // CellEndEdit is subscribed each time an S cell starts editing.
+                // CellEndEdit is subscribed each time an S cell starts editing, once.
+                dataGridView1.CellEndEdit -= dataGridView1_CellEndEdit;
                 dataGridView1.CellEndEdit += dataGridView1_CellEndEdit;
             }
             if (control[CurRow].Equals("X") || control[CurRow].Equals("XG"))
@@ -2658,17 +2665,18 @@ namespace FenviRa
 
                     int i = CurRow, j = CurCol;
                     NumericUpDown nudEdit = Nud_Edit;
-                    // The entered value is turned back into a raw register value. It is divided by
-                    // koef, offset is subtracted, and the result is truncated by the int cast. The
-                    // lines below redo this with a half-step nudge that suits the row's precision.
-                    int output = (int)(float.Parse(nudEdit.Value.ToString()) / koef[CurRow] - offset[CurRow]);
+                    // The entered value is turned back into a raw register value. Offset is
+                    // subtracted, the rest is divided by koef, and the result is truncated by the int
+                    // cast. The lines below redo this with a half-step nudge that suits the row's
+                    // precision.
+                    int output = (int)((float.Parse(nudEdit.Value.ToString()) - offset[CurRow]) / koef[CurRow]);
                     // Float division can land just under a whole number, and the nudge lifts it
                     // back before the cast. Example: 25.0 with koef 0.1 and offset 0 gives
                     // 249.99998 or 250, plus 0.05 is 250, sent as "00FA". With koef 1 or more,
                     // adding 0.5 rounds to the nearest whole raw value.
-                    if (koef[CurRow] < 0.1) output = (int)(float.Parse(nudEdit.Value.ToString()) / koef[CurRow] - offset[CurRow] + 0.005f);
-                    else if (koef[CurRow] < 1) output = (int)(float.Parse(nudEdit.Value.ToString()) / koef[CurRow] - offset[CurRow] + 0.05f);
-                    else if (koef[CurRow] >= 1) output = (int)(float.Parse(nudEdit.Value.ToString()) / koef[CurRow] - offset[CurRow] + 0.5f);
+                    if (koef[CurRow] < 0.1) output = (int)((float.Parse(nudEdit.Value.ToString()) - offset[CurRow]) / koef[CurRow] + 0.005f);
+                    else if (koef[CurRow] < 1) output = (int)((float.Parse(nudEdit.Value.ToString()) - offset[CurRow]) / koef[CurRow] + 0.05f);
+                    else if (koef[CurRow] >= 1) output = (int)((float.Parse(nudEdit.Value.ToString()) - offset[CurRow]) / koef[CurRow] + 0.5f);
                     string SID = DB.Rows[CurRow][5].ToString().Substring(0, 2);
                     string reg = DB.Rows[CurRow][5].ToString().Substring(2, 2);
                     // X4 gives at least four uppercase hex digits. A result above 0xFFFF, or a

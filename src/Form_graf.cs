@@ -110,10 +110,10 @@ namespace FenviRa
                 }
                 else
                 {
-                    if (chart.Series[i].Points.Count < FilePoints.Count - 1)
+                    if (chart.Series[i].Points.Count < FilePoints.Count)
                     {
                         chart.Series[i].Points.Clear();
-                        for (int z = 0; z < FilePoints.Count - 1; z++)
+                        for (int z = 0; z < FilePoints.Count; z++)
                         {
                             chart.Series[i].Points.AddXY(FilePoints[z].value[osaX], FilePoints[z].value[osaY_traces[i]]);
                         }
@@ -697,6 +697,9 @@ namespace FenviRa
                     }
                     
                     fileLoaded = true;
+                    // The next GUI tick redraws every series, so the file series show this file.
+                    ClearSeries();
+                    lastIndex = 0;
                 }
                 else
                     return;

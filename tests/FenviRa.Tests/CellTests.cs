@@ -118,6 +118,52 @@ namespace FenviRa.Tests
         }
 
         [Fact]
+        public void OffsetIsTakenOffBeforeTheNumberIsScaledToTheRawValue()
+        {
+            App.Setting("ConfirmChange", false);
+            DatabaseTests.Load(app, App.Par);
+            app.Ui(() => App.Main.user = 1);
+            app.View("xNastaveni");
+            // The current limit as if its database row had an offset of 5 A: shown as raw × 0.01 + 5.
+            app.Ui(() => ((float[])App.Get(DatabaseTests.Table(app, "xNastaveni"), "offset"))[4] = 5);
+            Assert.Null(Type(app, "xNastaveni", 4, 25.5m));
+            // (25.50 A - 5 A) / 0.01 = 2050 = 0802, shown back as the number typed.
+            Assert.Contains("630401000802", DatabaseTests.Field<string[]>("loadData"));
+            Assert.Equal("25.50", app.Ui(() => DatabaseTests.Shown(DatabaseTests.Table(app, "xNastaveni"), 4)));
+        }
+
+        [Fact]
+        public void StoredValueOfABitRowTicksTheBoxesWhoseMaskItSets()
+        {
+            Form_Table measured = Open("xMereni");
+            app.Ui(() =>
+            {
+                DataGridView grid = measured.dataGridView1;
+                // Excitation on (mask 1) and breaker closed (mask 2) share one word; 0001 sets the first.
+                App.Call(measured, "addZalohaCell", 4, 6, "0001");
+                App.Call(measured, "addZalohaCell", 5, 7, "0001");
+                Assert.Equal(true, Assert.IsType<CheckBoxAndImageCell>(grid[6, 4]).Value);
+                Assert.Equal(false, Assert.IsType<CheckBoxAndImageCell>(grid[7, 5]).Value);
+            });
+        }
+
+        [Fact]
+        public void ComboValueNotInTheListIsAddedToTheCellsItems()
+        {
+            Form_Table settings = Open("xNastaveni");
+            app.Ui(() =>
+            {
+                DataGridView grid = settings.dataGridView1;
+                DataGridViewComboBoxCell combo = (DataGridViewComboBoxCell)grid[1, 1];
+                combo.Value = "???  7";
+                // The error the grid raises on formatting such a value.
+                App.Call(settings, "dataGridView1_DataError", grid, new DataGridViewDataErrorEventArgs(
+                    new ArgumentException("DataGridViewComboBoxCell value is not valid."), 1, 1, DataGridViewDataErrorContexts.Formatting));
+                Assert.Contains("???  7", combo.Items.Cast<object>());
+            });
+        }
+
+        [Fact]
         public void ButtonIsGreyUnlessFFFFAndADisabledOneIgnoresAClick()
         {
             App.Setting("ConfirmChange", true);

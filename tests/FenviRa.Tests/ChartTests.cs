@@ -126,8 +126,18 @@ namespace FenviRa.Tests
                 Assert.True(chart.Series[1].IsVisibleInLegend);
                 Assert.Equal("Frequency [Hz] (File)", chart.Series[1].LegendText);
             });
-            App.Until(() => Points(1).Length == lines.Length - 4);
+            // Every recorded point, the last one too.
+            App.Until(() => Points(1).Length == lines.Length - 3);
             Assert.All(Points(1), p => Assert.Equal("50;50", p));
+
+            // A shorter recording loaded next takes the place of the first.
+            File.WriteAllLines(path, new[] { "[Sys]", "typ=220101", "[Data]", "0;360;12;49;", "100;360;12;49;" });
+            app.Ui(() =>
+            {
+                OpenFileDialog open = (OpenFileDialog)App.Get(graf, "openFileDialog");
+                App.Call(graf, "openFileDialog_FileOk", open, new System.ComponentModel.CancelEventArgs());
+            });
+            App.Until(() => Points(1).SequenceEqual(new[] { "49;49", "49;49" }));
         }
 
         [Fact]
