@@ -250,17 +250,17 @@ namespace FenviRa
             string[] freqTxt = GetDataTableColumn(index, 2);
             string[] timeoutTxt = GetDataTableColumn(index, 4);
             int [] readTimeout = new int [timeoutTxt.Length];
-            // Every row's timeouts must parse as integers, rows skipped below included. An empty
-            // cell throws.
+            // Only rows with a read command, the ones given a CMD below, need timeouts that parse
+            // as integers. An empty cell there throws.
             for (int j = 0; j < timeoutTxt.Length ;j++)
             {
-                readTimeout[j] = int.Parse(timeoutTxt[j]);
+                if (!mrText[j].Equals("")) readTimeout[j] = int.Parse(timeoutTxt[j]);
             }
             timeoutTxt = GetDataTableColumn(index, 6);
             int[] writeTimeout = new int[timeoutTxt.Length];
             for (int j = 0; j < timeoutTxt.Length; j++)
             {
-                writeTimeout[j] = int.Parse(timeoutTxt[j]);
+                if (!mrText[j].Equals("")) writeTimeout[j] = int.Parse(timeoutTxt[j]);
             }
             for (int i = 0; i < mrText.Length; i++)
             {
@@ -457,14 +457,13 @@ namespace FenviRa
                 {
                     
                 }
-                // Same packing as MakeSaveCMD, except that when the last entry fills position i,
-                // zalohaLastIndex is i rather than i + 1.
+                // Same packing as MakeSaveCMD.
                 if (zalohaCounter < zalohaCMD.Count) // jeste neodeslano 
                 {
                     zalohaCounter++;
                     if (zalohaCounter == zalohaCMD.Count)
                     {
-                        zalohaLastIndex = i;
+                        zalohaLastIndex = i + 1;
                         endZaloha = true;
                     }
                 }

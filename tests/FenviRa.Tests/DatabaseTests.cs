@@ -117,6 +117,17 @@ namespace FenviRa.Tests
 
             app.View("aGraf");
             Assert.IsType<Form_graf>(app.Window("aGraf"));
+
+            // A row without a read command may leave its timeouts empty.
+            DataTable db = Field<List<DataTable>>("DBs")[Array.IndexOf(Field<string[]>("databases_"), "xNastaveni")];
+            object[] row = app.Ui(() => db.Rows[6].ItemArray);
+            app.Ui(() => { db.Rows[6][3] = ""; db.Rows[6][4] = DBNull.Value; db.Rows[6][6] = DBNull.Value; });
+            try
+            {
+                app.View("xNastaveni");
+                app.Ui(() => Assert.Equal("400.0", Shown(Table(app, "xNastaveni"), 0)));
+            }
+            finally { app.Ui(() => db.Rows[6].ItemArray = row); }
         }
 
         /// <summary>Runs a Window menu item and returns where each open window now sits.</summary>

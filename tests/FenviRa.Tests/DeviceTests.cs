@@ -381,6 +381,21 @@ namespace FenviRa.Tests
             Assert.Equal("400.0", Shown("xNastaveni", 0, 7));
             app.Click("zobrazitToolStripMenuItem_Click");
             app.View("xNastaveni");
+
+            // Settings on four addresses fill one packet of eight: its last answer (7304) is kept too.
+            System.Data.DataTable db = Field<List<System.Data.DataTable>>("DBs")[Array.IndexOf(Field<string[]>("databases_"), "xNastaveni")];
+            app.Ui(() => db.Rows[5][3] = "6304");
+            try
+            {
+                before = Count("60002072017301");
+                app.Click("aktualizovatToolStripMenuItem_Click");
+                App.Until(() => Count("60002072017301") > before);
+                Wait(() => Field<int>("com_status") == 2);
+                app.View("xNastaveni");
+                Assert.Equal("20.00", Shown("xNastaveni", 4, 7));
+                app.View("xNastaveni");
+            }
+            finally { app.Ui(() => db.Rows[5][3] = "6305"); }
         }
 
         static string Checksum(string text) { return Encoding.ASCII.GetBytes(text).Aggregate((byte)0, (sum, b) => (byte)(sum + b)).ToString("X2"); }
