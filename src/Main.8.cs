@@ -88,9 +88,9 @@ namespace FenviRa
         /// </summary>
         private void ReOpen()
         {
-            SaveLockEN = true;
-            // With com_protocol 0 the method stops here and SaveLockEN stays true.
+            // With com_protocol 0 the method stops here and the open windows stay.
             if (com_protocol == 0) return;
+            SaveLockEN = true;
             
             for (int format = 0; format < databases.Length; format++)
             {                
@@ -98,7 +98,7 @@ namespace FenviRa
             }
             foreach (TabPage tabpage in tabControl_Containter.TabPages)
             {
-                tabControl_Containter.TabPages.Remove(tabpage);
+                TabControl_RemoveTabPage(tabControl_Containter, tabpage);
             }
             SaveLockEN = false;
             load_view();
