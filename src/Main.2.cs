@@ -248,7 +248,7 @@ namespace FenviRa
                     if (terminalEN && terminal_saveEN)
                         TextBox_addText(textBox_receiveTime, "[RX] " + DateTime.Now.ToString("HH:mm:ss:fff") + ": " + s_pom + Environment.NewLine);
                     if (measureTime)
-                        TextBox_addText(textBox_receiveTime, (DateTime.Now - StartTime).Milliseconds.ToString() + "; ");
+                        TextBox_addText(textBox_receiveTime, ((int)(DateTime.Now - StartTime).TotalMilliseconds).ToString() + "; ");
                     DataRX = s_pom;
                     s_pom = "";
                     string text = DataRX;
@@ -796,7 +796,7 @@ namespace FenviRa
                     saveCounter = 0;
                 try
                 {
-                    string giveMeresult = File.ReadAllText(Directory.GetCurrentDirectory() + "\\diag.txt");
+                    string giveMeresult = File.Exists(Directory.GetCurrentDirectory() + "\\diag.txt") ? File.ReadAllText(Directory.GetCurrentDirectory() + "\\diag.txt") : "";
                     File.WriteAllText(Directory.GetCurrentDirectory() + "\\diag.txt", giveMeresult + Environment.NewLine + Environment.NewLine + ex.ToString());
                 }
                 catch { }
@@ -1080,6 +1080,9 @@ namespace FenviRa
             {
                 e.Graphics.DrawImage(closeImage, new Point(r.X + (this.tabControl_Containter.GetTabRect(e.Index).Width - this._imageLocation.X - 5), _imageLocation.Y));
             }
+            closeImage.Dispose();
+            TitleBrush.Dispose();
+            TitleFont.Dispose();
 
         }
 
