@@ -43,10 +43,14 @@ namespace FenviRa
                 {
                 // File.Copy without overwrite throws when a file of that name already exists, so
                 // this branch deletes it and copies again; a second failure only shows an error.
+                // A file picked in the Databases folder itself is that file and already imported.
+                if (!Path.GetDirectoryName(Path.GetFullPath(openFileDialog_importDatabase.FileName)).Equals(Path.GetFullPath("Databases"), StringComparison.OrdinalIgnoreCase))
+                {
                 File.Delete(Directory.GetCurrentDirectory() + @"\Databases\" +
                     openFileDialog_importDatabase.FileName.Split('\\', '/').Last());
                 File.Copy(openFileDialog_importDatabase.FileName, (Directory.GetCurrentDirectory() + @"\Databases\" +
                     openFileDialog_importDatabase.FileName.Split('\\', '/').Last()));
+                }
                     ShowErrorDialog(labels[0], labels[13], 3);
                 }
                 catch

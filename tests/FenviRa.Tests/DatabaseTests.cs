@@ -272,6 +272,11 @@ namespace FenviRa.Tests
                     Assert.Equal(new[] { "Successful database import!" }, app.AnswerAll(1000));
                     Assert.Equal(File.ReadAllBytes(source), File.ReadAllBytes(target));
                 }
+                // The copy in the Databases folder, picked itself, stays.
+                app.ClickLater("importDatasemToolStripMenuItem_Click");
+                app.FileDialog(target);
+                Assert.Equal(new[] { "Successful database import!" }, app.AnswerAll(1000));
+                Assert.Equal(File.ReadAllBytes(source), File.ReadAllBytes(target));
             }
             finally
             {
