@@ -796,8 +796,7 @@ namespace FenviRa
                     saveCounter = 0;
                 try
                 {
-                    string giveMeresult = File.Exists(Directory.GetCurrentDirectory() + "\\diag.txt") ? File.ReadAllText(Directory.GetCurrentDirectory() + "\\diag.txt") : "";
-                    File.WriteAllText(Directory.GetCurrentDirectory() + "\\diag.txt", giveMeresult + Environment.NewLine + Environment.NewLine + ex.ToString());
+                    File.AppendAllText(Directory.GetCurrentDirectory() + "\\diag.txt", Environment.NewLine + Environment.NewLine + ex.ToString());
                 }
                 catch { }
             }
