@@ -2064,9 +2064,10 @@ namespace FenviRa
                     }
                     // SID "66" is a text write. The cell text is padded with spaces or cut to 10
                     // chars, then passed through repairString; for example "Pump" becomes "Pump
-                    // ". Any other SID has its text parsed as an integer and sent as four hex
-                    // digits, so "300" becomes "012C". Text that is not an integer throws, and
-                    // nothing is sent.
+                    // ". Any other SID has its text turned back into the raw value, the number
+                    // less offset over koef, rounded, as insertText shows raw × koef + offset, and
+                    // sent as four hex digits, so "300" with koef 1 becomes "012C". Text that is
+                    // not a number throws, and nothing is sent.
                     if (SID.Equals("66"))
                     {
                         string label_text = "";
@@ -2087,7 +2088,7 @@ namespace FenviRa
                         Program.main.SendData_write(SID, index, repairString(label_text), true);
                     }
                     else
-                        Program.main.SendData_write(SID, index, int.Parse(value).ToString("X4"), true);
+                        Program.main.SendData_write(SID, index, ((int)Math.Round((float.Parse(value) - offset[CurRow]) / koef[CurRow], MidpointRounding.AwayFromZero)).ToString("X4"), true);
                     dataGridView1.EndEdit();
                     // Moving the current cell to column 0 leaves edit mode.
                     dataGridView1.CurrentCell = dataGridView1.Rows[dataGridView1.CurrentCell.RowIndex].Cells[0];

@@ -74,7 +74,8 @@ namespace FenviRa
                 if (Settings.Default.ConfirmChange && confirmEN)
                 {
                     DialogResult result = MessageBox.Show(this, labels[1], labels[0], MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                    if (result == DialogResult.Yes)
+                    // As without the question, nothing changes when no parameter data is loaded.
+                    if (result == DialogResult.Yes && loadData != null)
                     {
                         for (int j = 0; j < cmd.Count; j++)
                         {

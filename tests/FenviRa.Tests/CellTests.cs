@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -115,6 +116,16 @@ namespace FenviRa.Tests
                 Assert.Equal("25.50", DatabaseTests.Shown(table, 4));
                 Assert.Equal(Color.DodgerBlue, table.dataGridView1[1, 4].Style.ForeColor);
             });
+            // After a file that fails to load there are no parameters: a confirmed change changes nothing.
+            string header = Path.GetTempFileName();
+            File.WriteAllLines(header, File.ReadLines(App.Par).Take(5));
+            Assert.Equal(new[] { "The file is corrupted!" }, DatabaseTests.Load(app, header));
+            File.Delete(header);
+            App.Setting("ConfirmChange", true);
+            app.View("xNastaveni");
+            DeviceTests.Type(app, "xNastaveni", 4, "30");
+            Assert.Equal("Change value?", app.Answer(DialogResult.Yes));
+            Assert.Empty(app.AnswerAll(500));
         }
 
         [Fact]

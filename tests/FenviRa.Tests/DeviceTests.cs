@@ -191,7 +191,7 @@ namespace FenviRa.Tests
         /// Clicks a value cell and types into its editor with real key presses, as a person does.
         /// Enter is released a moment after it is pressed.
         /// </summary>
-        void Type(string table, int row, string text)
+        internal static void Type(App app, string table, int row, string text)
         {
             Point cell = app.Ui(() =>
             {
@@ -212,10 +212,10 @@ namespace FenviRa.Tests
             app.View("xNastaveni");
             App.Until(() => Shown("xNastaveni", 5) == "10");
             // A number edited first: No leaves the unit as it is.
-            Type("xNastaveni", 0, "401");
+            Type(app, "xNastaveni", 0, "401");
             Assert.Equal("Change value?", app.Answer(DialogResult.No));
             // Ramp time (E, write address 6405) takes the typed text, not the last value read.
-            Type("xNastaveni", 5, "12");
+            Type(app, "xNastaveni", 5, "12");
             Assert.Equal("Change value?", app.Answer(DialogResult.Yes));
             App.Until(() => Sent("64000605000C"));
             App.Until(() => Shown("xNastaveni", 5) == "12");
@@ -223,19 +223,28 @@ namespace FenviRa.Tests
             App.Until(() => Sent("66000C03" + today) && Sent("66000C04" + Text("toolStripStatusLabelKeyNumber").PadRight(10)));
             Assert.False(Sent("64000601"));
             // An empty field sends nothing; without Confirm change the value goes at once.
-            Type("xNastaveni", 5, "");
+            Type(app, "xNastaveni", 5, "");
             Assert.Empty(app.AnswerAll(1000));
             Assert.Equal(1, Count("640006"));
             App.Setting("ConfirmChange", false);
-            Type("xNastaveni", 5, "15");
+            Type(app, "xNastaveni", 5, "15");
             App.Until(() => Sent("64000605000F"));
             Assert.Equal(2, Count("640006"));
+            // As if the ramp time's row had koef 0.5 and offset 10: (16.5 - 10) / 0.5 = 13 = 000D.
+            app.Ui(() =>
+            {
+                ((float[])App.Get(app.Window("xNastaveni"), "koef"))[5] = 0.5f;
+                ((float[])App.Get(app.Window("xNastaveni"), "offset"))[5] = 10;
+            });
+            Type(app, "xNastaveni", 5, "16.5");
+            App.Until(() => Sent("64000605000D"));
+            App.Until(() => Shown("xNastaveni", 5) == "16.5");
             app.View("xNastaveni");
 
             // A text (write SID 66) is padded to 10 characters.
             app.View("xZarizeni");
             App.Until(() => Shown("xZarizeni", 2) == today);
-            Type("xZarizeni", 4, "VODARNA 2");
+            Type(app, "xZarizeni", 4, "VODARNA 2");
             App.Until(() => Sent("66000C05VODARNA 2 "));
             App.Until(() => Shown("xZarizeni", 4) == "VODARNA 2 ");
             App.Setting("ConfirmChange", true);
