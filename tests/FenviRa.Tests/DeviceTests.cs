@@ -106,7 +106,7 @@ namespace FenviRa.Tests
             {
                 Assert.Equal("Bluetooth", Text("toolStripStatusLabelConnection"));
                 Bitmap image = (Bitmap)((ToolStripItem)App.Get(App.Main, "toolStripStatusLabelConnection")).Image;
-                Bitmap bt = (Bitmap)typeof(Main).Assembly.GetType("FenviRa.Properties.Resources").GetProperty("BT", (System.Reflection.BindingFlags)40).GetValue(null);
+                Bitmap bt = (Bitmap)typeof(Main).Assembly.GetType("FenviRa.Properties.Resources").GetProperty("BT", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
                 Assert.Equal(bt.GetPixel(8, 8), image.GetPixel(8, 8));
                 Assert.Equal("220101", Text("toolStripStatusLabelDeviceVersion"));
                 Assert.Equal("220101", Text("toolStripStatusLabelDatabaseVersion"));
