@@ -270,8 +270,8 @@ namespace FenviRa
         /// </summary>
         private void Initialize()
         {
-            int NVRB_index = 0;
-            int RVRB_index = 0;
+            int initialY_index = 0;
+            int initialX_index = 0;
 
             string[] YesNo = ((from row in DB.Rows.Cast<DataRow>() select row[15].ToString())).ToArray();
             
@@ -321,7 +321,7 @@ namespace FenviRa
                     menuItemsOsaY[i].Visible = true;
                     // This ends as the last Y-eligible item, or 0 if none is eligible, and that
                     // item becomes the initial trace.
-                    NVRB_index = i;
+                    initialY_index = i;
                 }
                 else
                 {
@@ -351,7 +351,7 @@ namespace FenviRa
                     menuItemsOsaX[i].Visible = true;
                     // This ends as the last X-eligible entry; with none it stays 0, so time
                     // becomes the initial X axis.
-                    RVRB_index = i;
+                    initialX_index = i;
                 }
                 else
                 {
@@ -365,17 +365,17 @@ namespace FenviRa
             ClearPoints();
             NewPoint();
 
-            AddSeries(NVRB_index.ToString());
-            osaX = RVRB_index;
+            AddSeries(initialY_index.ToString());
+            osaX = initialX_index;
             // Two entries, matching the live and file series that AddSeries creates.
-            osaY_traces.Add(NVRB_index + 1);
-            osaY_traces.Add(NVRB_index + 1);
+            osaY_traces.Add(initialY_index + 1);
+            osaY_traces.Add(initialY_index + 1);
 
-            chart.ChartAreas[0].AxisX.Title = getXLabel(RVRB_index);
-            chart.Series[0].LegendText = getYLabel(NVRB_index);
+            chart.ChartAreas[0].AxisX.Title = getXLabel(initialX_index);
+            chart.Series[0].LegendText = getYLabel(initialY_index);
 
-            osaXToolStripMenuItem.DropDownItems[RVRB_index].Image = global::FenviRa.Properties.Resources.OK;
-            osaYToolStripMenuItem.DropDownItems[NVRB_index].Image = global::FenviRa.Properties.Resources.OK;
+            osaXToolStripMenuItem.DropDownItems[initialX_index].Image = global::FenviRa.Properties.Resources.OK;
+            osaYToolStripMenuItem.DropDownItems[initialY_index].Image = global::FenviRa.Properties.Resources.OK;
 
             chart.ChartAreas[0].AxisX.ScaleView.Zoomable = true;
             chart.ChartAreas[0].CursorX.AutoScroll = true;
