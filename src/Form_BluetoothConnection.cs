@@ -355,18 +355,18 @@ namespace FenviRa
         {
             char[] charArray = address.ToCharArray();
 
-            String text = "";
+            String upperAddress = "";
 
-            int n;
+            int charCode;
             for (int i = 0; i < charArray.Length; i++)
             {
-                n = Convert.ToInt32(charArray[i]);
+                charCode = Convert.ToInt32(charArray[i]);
 
-                if (n > 96)
-                    n -= 32;
-                text += ((char)n).ToString();
+                if (charCode > 96)
+                    charCode -= 32;
+                upperAddress += ((char)charCode).ToString();
             }
-            return text.Substring(0, text.Length);
+            return upperAddress.Substring(0, upperAddress.Length);
         }
 
         #region set text
@@ -712,12 +712,12 @@ namespace FenviRa
 
         }
 
-        private async void NotifyCharacteristic(GattCharacteristic chara)
+        private async void NotifyCharacteristic(GattCharacteristic characteristic)
         {
             try
             {
 
-                var status = await chara.WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue.Notify);
+                var status = await characteristic.WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue.Notify);
             }
             catch { }
         }
@@ -817,16 +817,16 @@ namespace FenviRa
                 return;
             }
 
-            string substring;
+            string frame;
             string str = Encoding.ASCII.GetString(InputData);
             // Bytes left in the buffer from earlier frames are cut off here by the frame length.
-            substring = str.Substring(0, (length + 9));
+            frame = str.Substring(0, (length + 9));
 
             // DataRX changes the grids and labels; Mono's controls may only be changed on the UI
             // thread, and this one is the link's. The answer is in, so no timeout counts while the
             // UI thread is busy; the next send restarts the timer, or this Start if none was sent.
             Program.main.Timeout_disabled();
-            Program.main.Invoke(new MethodInvoker(() => Program.main.DataRX(substring)));
+            Program.main.Invoke(new MethodInvoker(() => Program.main.DataRX(frame)));
             Program.main.Timeout_enabled();
         }
 
