@@ -818,9 +818,8 @@ namespace FenviRa
             }
 
             string frame;
-            string str = Encoding.ASCII.GetString(InputData);
             // Bytes left in the buffer from earlier frames are cut off here by the frame length.
-            frame = str.Substring(0, (length + 9));
+            frame = Encoding.ASCII.GetString(InputData).Substring(0, (length + 9));
 
             // DataRX changes the grids and labels; Mono's controls may only be changed on the UI
             // thread, and this one is the link's. The answer is in, so no timeout counts while the
