@@ -717,7 +717,7 @@ namespace FenviRa
             try
             {
 
-                var status = await characteristic.WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue.Notify);
+                await characteristic.WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue.Notify);
             }
             catch { }
         }
@@ -841,7 +841,7 @@ namespace FenviRa
                 // While characteristic_write is null, this call throws. The catch swallows it and
                 // the command is dropped. The text is sent as ASCII bytes, so characters outside
                 // ASCII become '?'.
-                var status = await characteristic_write.WriteValueAsync(writer.DetachBuffer());
+                await characteristic_write.WriteValueAsync(writer.DetachBuffer());
             }
             catch { }
         }
@@ -854,17 +854,17 @@ namespace FenviRa
                 // skip the others.
                 try
                 {
-                    var status = await characteristic_read_0.WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue.None);
+                    await characteristic_read_0.WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue.None);
                 }
                 catch { }
                 try
                 {
-                    var status = await characteristic_read_1.WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue.None);
+                    await characteristic_read_1.WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue.None);
                 }
                 catch { }
                 try
                 {
-                    var status = await characteristic_read_2.WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue.None);
+                    await characteristic_read_2.WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue.None);
                 }
                 catch { }
                 try
