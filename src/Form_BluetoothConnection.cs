@@ -726,7 +726,7 @@ namespace FenviRa
                                           GattValueChangedEventArgs args)
         {
             DataReader dataReader;
-            var data = new byte[BT_PACKET_LENGTH];
+            byte[] data;
 
             dataReader = DataReader.FromBuffer(args.CharacteristicValue);
             data = new byte[dataReader.UnconsumedBufferLength];
@@ -746,7 +746,7 @@ namespace FenviRa
                                           GattValueChangedEventArgs args)
         {
             DataReader dataReader;
-            var data = new byte[BT_PACKET_LENGTH];
+            byte[] data;
 
             dataReader = DataReader.FromBuffer(args.CharacteristicValue);
             data = new byte[dataReader.UnconsumedBufferLength];
@@ -765,7 +765,7 @@ namespace FenviRa
                                           GattValueChangedEventArgs args)
         {
             DataReader dataReader;
-            var data = new byte[BT_PACKET_LENGTH];
+            byte[] data;
 
             dataReader = DataReader.FromBuffer(args.CharacteristicValue);
             data = new byte[dataReader.UnconsumedBufferLength];
