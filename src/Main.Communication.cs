@@ -34,31 +34,31 @@ namespace FenviRa
                         // The frame is ESC, SID, four hex digits giving the length of index+data,
                         // index+data, then the Write_CS checksum. Example: index "05" with data
                         // "00FF" has length 6, sent as "0006". checkCS expects this same layout.
-                        string str = Encoding.ASCII.GetString(ESC) + SID;
-                        string text3 = index + data;
-                        int length = text3.Length;
+                        string frame = Encoding.ASCII.GetString(ESC) + SID;
+                        string payload = index + data;
+                        int length = payload.Length;
                         // Four hex digits cap index+data at 65535 chars. A longer payload would
                         // widen the field and shift the layout.
-                        str += length.ToString("X4");
-                        str += text3;
-                        string cs = Write_CS(str);
-                        str += cs;
+                        frame += length.ToString("X4");
+                        frame += payload;
+                        string cs = Write_CS(frame);
+                        frame += cs;
                         // Frames are only queued here. State 3 removes the head once the device
                         // answers.
-                        writeDataFIFO.Add(str);
+                        writeDataFIFO.Add(frame);
                         writeDataReq = true;
                     }
                 }
                 else
                 {
-                    string str = Encoding.ASCII.GetString(ESC) + SID;
-                    string text3 = index + data;
-                    int length = text3.Length;
-                    str += length.ToString("X4");
-                    str += text3;
-                    string cs = Write_CS(str);
-                    str += cs;
-                    writeDataFIFO.Add(str);
+                    string frame = Encoding.ASCII.GetString(ESC) + SID;
+                    string payload = index + data;
+                    int length = payload.Length;
+                    frame += length.ToString("X4");
+                    frame += payload;
+                    string cs = Write_CS(frame);
+                    frame += cs;
+                    writeDataFIFO.Add(frame);
                     writeDataReq = true;
                 }
             }
