@@ -188,22 +188,23 @@ namespace FenviRa
         {
             // The start values differ so that a buffer too short for Substring, which throws, can
             // never pass the checksum comparison.
-            string str = "0";
-            string str2 = "1";
+            string receivedCS = "0";
+            string computedCS = "1";
             try
             {
-                str = data.Substring(data.Length - 2, 2);
-                str2 = Write_CS(data.Substring(0, data.Length - 2));
+                receivedCS = data.Substring(data.Length - 2, 2);
+                computedCS = Write_CS(data.Substring(0, data.Length - 2));
             }
             catch { }
-            int num = 0;
-            // A buffer of seven chars or fewer leaves num at 0, so it also fails the length test.
+            int expectedLength = 0;
+            // A buffer of seven chars or fewer leaves expectedLength at 0, so it also fails the
+            // length test.
             if (data.Length > 7)
-                num = int.Parse(data.Substring(3, 4), NumberStyles.HexNumber) + 9;
-            bool flag = false;
-            if (num == data.Length)
-                flag = true;
-            if (str.Equals(str2) & flag)
+                expectedLength = int.Parse(data.Substring(3, 4), NumberStyles.HexNumber) + 9;
+            bool lengthOK = false;
+            if (expectedLength == data.Length)
+                lengthOK = true;
+            if (receivedCS.Equals(computedCS) & lengthOK)
             {
                 return true;
             }
