@@ -253,8 +253,8 @@ namespace FenviRa
                         TextBox_addText(textBox_receiveTime, ((int)(DateTime.Now - StartTime).TotalMilliseconds).ToString() + "; ");
                     DataRX = s_pom;
                     s_pom = "";
-                    string text = DataRX;
-                    string text2;
+                    string frame = DataRX;
+                    string record;
                     int index;
                     int lenght;
                     // com_status states: 0 waits for the version answer, 1 reads CUnumber, 2
@@ -266,9 +266,9 @@ namespace FenviRa
                             // Only the "E5001000" answer moves on, and its version is the six
                             // chars from 13. Any other frame only counts as a response, and state
                             // 0 keeps waiting.
-                            if (text.Substring(1).StartsWith("E5001000"))
+                            if (frame.Substring(1).StartsWith("E5001000"))
                             {
-                                toolStripStatusLabelDeviceVersion.Text = text.Substring(13, 6);
+                                toolStripStatusLabelDeviceVersion.Text = frame.Substring(13, 6);
                             }
                             else
                             {
@@ -325,9 +325,9 @@ namespace FenviRa
                         case 1:
                             // Compares the answer's SID plus chars 7..8 with CUnumber_SID.
                             // CUnumber is the 10 chars from 13.
-                            if ((text.Substring(1, 2) + text.Substring(7, 2)).Equals(CUnumber_SID))
+                            if ((frame.Substring(1, 2) + frame.Substring(7, 2)).Equals(CUnumber_SID))
                             {
-                                CUnumber = text.Substring(13, 10);
+                                CUnumber = frame.Substring(13, 10);
 
                                 // A pending upload goes straight to state 5. Clearing the flag
                                 // here stops the override after the switch from forcing state 1
@@ -353,7 +353,7 @@ namespace FenviRa
                             // cmd[receivedIndex_collection[i]], so records must arrive in that
                             // order.
                             index = 7;
-                            text2 = string.Empty;
+                            record = string.Empty;
                             /* Here it has to be decided if this received message is periodical data or state command.
                              * If it is periodical data, then display it
                              * If it is state command, do something with it
@@ -361,59 +361,59 @@ namespace FenviRa
                             for (int i = 0; i < receivedIndex_collection.Count; i++)
                             {
                                 lenght = 4;
-                                switch (text.Substring(index, 2))
+                                switch (frame.Substring(index, 2))
                                 {
                                     case "61":
-                                        text2 = text.Substring(index, 12);
+                                        record = frame.Substring(index, 12);
                                         index += 12;
                                         lenght = 8;
                                         break;
                                     case "63":
-                                        text2 = text.Substring(index, 12);
+                                        record = frame.Substring(index, 12);
                                         index += 12;
                                         lenght = 8;
                                         break;
                                     case "65":
-                                        text2 = text.Substring(index, 18);
+                                        record = frame.Substring(index, 18);
                                         index += 18;
                                         lenght = 14;
                                         break;
                                     case "67":
-                                        text2 = text.Substring(index, 14);
+                                        record = frame.Substring(index, 14);
                                         index += 14;
                                         lenght = 10;
                                         break;
                                     case "68":
-                                        text2 = text.Substring(index, 12);
+                                        record = frame.Substring(index, 12);
                                         index += 12;
                                         lenght = 8;
                                         break;
                                     case "69":
-                                        text2 = text.Substring(index, 12);
+                                        record = frame.Substring(index, 12);
                                         index += 12;
                                         lenght = 8;
                                         break;
                                     case "6B":
-                                        text2 = text.Substring(index, 8);
+                                        record = frame.Substring(index, 8);
                                         index += 8;
                                         lenght = 4;
                                         break;
                                     case "6C":
-                                        text2 = text.Substring(index, 8);
+                                        record = frame.Substring(index, 8);
                                         index += 8;
                                         lenght = 4;
                                         break;
-                                    // "E0" and unlisted SIDs consume no chars, and text2 keeps
+                                    // "E0" and unlisted SIDs consume no chars, and record keeps
                                     // what it held.
                                     case "E0":
                                         break;
                                 }
-                                if (!text2.Equals(""))
+                                if (!record.Equals(""))
                                 {
                                     // Value chars 4..7 of "FFFF" open the set-mode prompt, but
                                     // only while connected. Any other value hides button_mode.
-                                    if (SetMode_EN && text2.StartsWith(setMode_read))
-                                        if (text2.Substring(4, 4).Equals("FFFF"))
+                                    if (SetMode_EN && record.StartsWith(setMode_read))
+                                        if (record.Substring(4, 4).Equals("FFFF"))
                                         {
                                             if (com_protocol != 0)
                                                 showSetMode(setMode_name);
@@ -426,8 +426,8 @@ namespace FenviRa
                                     // The empty check is needed because StartsWith("") is true for
                                     // every record. Without it, all records would go to
                                     // ProcessStateCMD when no state command is configured.
-                                    if (text2.StartsWith(stavovaZprava_read) && !stavovaZprava_read.Equals(""))
-                                        ProcessStateCMD(text2);
+                                    if (record.StartsWith(stavovaZprava_read) && !stavovaZprava_read.Equals(""))
+                                        ProcessStateCMD(record);
 
                                     else
                                         for (int j = 0; j < Form_table.Length; j++)
@@ -443,28 +443,28 @@ namespace FenviRa
                                                     // single bits.
                                                     if (cmd[receivedIndex_collection[i]].mask == "")
                                                     {
-                                                        if (text2.Substring(0, 4).Equals(cmd[receivedIndex_collection[i]].readCMD))
+                                                        if (record.Substring(0, 4).Equals(cmd[receivedIndex_collection[i]].readCMD))
                                                         {
                                                             // Forms whose name starts with "a" are Form_graf;
                                                             // all others are Form_Table.
                                                             if (Form_table[j].Name.StartsWith("a"))
                                                             {
-                                                                if (Form_table[j] != null) ((Form_graf)Form_table[j]).updateValues(text2.Substring(text2.Length - lenght, lenght), cmd[receivedIndex_collection[i]].row);
+                                                                if (Form_table[j] != null) ((Form_graf)Form_table[j]).updateValues(record.Substring(record.Length - lenght, lenght), cmd[receivedIndex_collection[i]].row);
                                                             }
                                                             else
                                                             {
 
-                                                                if (Form_table[j] != null) ((Form_Table)Form_table[j]).updateValues(text2.Substring(text2.Length - lenght, lenght), cmd[receivedIndex_collection[i]].row);
-                                                                if (Form_table[j] != null) ((Form_Table)Form_table[j]).dataGridView1.Rows[cmd[receivedIndex_collection[i]].row].Cells[4].Value = text2;
+                                                                if (Form_table[j] != null) ((Form_Table)Form_table[j]).updateValues(record.Substring(record.Length - lenght, lenght), cmd[receivedIndex_collection[i]].row);
+                                                                if (Form_table[j] != null) ((Form_Table)Form_table[j]).dataGridView1.Rows[cmd[receivedIndex_collection[i]].row].Cells[4].Value = record;
                                                             }
 
                                                         }
                                                     }
                                                     else
                                                     {
-                                                        if (text2.Substring(0, 4).Equals(cmd[receivedIndex_collection[i]].readCMD))
+                                                        if (record.Substring(0, 4).Equals(cmd[receivedIndex_collection[i]].readCMD))
                                                         {
-                                                            ((Form_Table)Form_table[j]).dataGridView1.Rows[cmd[receivedIndex_collection[i]].row].Cells[4].Value = text2;
+                                                            ((Form_Table)Form_table[j]).dataGridView1.Rows[cmd[receivedIndex_collection[i]].row].Cells[4].Value = record;
 
                                                             // The mask is parsed as decimal and the value as
                                                             // hex. For each set mask bit, the same row gets
@@ -472,13 +472,13 @@ namespace FenviRa
                                                             // mask "5" sets string positions 29 and 31. With
                                                             // value "0004" (ending "100"), position 29 passes
                                                             // '1' and position 31 passes '0'.
-                                                            string bin = GetBinaryString(int.Parse(text2.Substring(text2.Length - lenght, lenght), NumberStyles.HexNumber));
+                                                            string bin = GetBinaryString(int.Parse(record.Substring(record.Length - lenght, lenght), NumberStyles.HexNumber));
                                                             string mask = GetBinaryString(int.Parse(cmd[receivedIndex_collection[i]].mask));
                                                             for (int k = 0; k < mask.Length; k++)
                                                             {
                                                                 if (mask[k].Equals('1'))
                                                                 {
-                                                                    ((Form_Table)Form_table[j]).updateValues(text2.Substring(4, 4) + bin[k].ToString(), cmd[receivedIndex_collection[i]].row);
+                                                                    ((Form_Table)Form_table[j]).updateValues(record.Substring(4, 4) + bin[k].ToString(), cmd[receivedIndex_collection[i]].row);
                                                                 }
                                                             }
                                                         }
@@ -503,17 +503,17 @@ namespace FenviRa
                                     break;
                                 case 4:
                                     /*this part if for checking correct answer to write command*/
-                                    int index2 = 0;
+                                    int cmdIndex = 0;
                                     try
                                     {
                                         // Skips the first nine chars and drops the trailing
                                         // two-char checksum.
-                                        string value = text.Substring(9, text.Length - 11);
-                                        // index2 ends at cmd.Count when no readCMD equals
+                                        string value = frame.Substring(9, frame.Length - 11);
+                                        // cmdIndex ends at cmd.Count when no readCMD equals
                                         // responseSID.
-                                        for (; index2 < cmd.Count; index2++)
+                                        for (; cmdIndex < cmd.Count; cmdIndex++)
                                         {
-                                            if (responseSID.Equals(cmd[index2].readCMD))
+                                            if (responseSID.Equals(cmd[cmdIndex].readCMD))
                                             {
                                                 break;
                                             }
@@ -523,12 +523,12 @@ namespace FenviRa
                                         {
                                             if (Form_table[j] != null)
                                             {
-                                                if (Form_table[j].Name == cmd[index2].source)
+                                                if (Form_table[j].Name == cmd[cmdIndex].source)
                                                 {
 
-                                                    if (cmd[index2].mask == "")
+                                                    if (cmd[cmdIndex].mask == "")
                                                     {
-                                                        if (Form_table[j] != null) ((Form_Table)Form_table[j]).updateValues(value, cmd[index2].row);
+                                                        if (Form_table[j] != null) ((Form_Table)Form_table[j]).updateValues(value, cmd[cmdIndex].row);
                                                     }
                                                     else
                                                     {
@@ -557,14 +557,14 @@ namespace FenviRa
                                     catch { }
                                     // Polling restarts from the first command of the written
                                     // parameter's source, so that table is read again next.
-                                    SetReadPointer(index2);
+                                    SetReadPointer(cmdIndex);
 
                                     write_counter++;
                                     notResponseCounter = 0;
                                     dataReceived = true;
                                     break;
                                 case 3:
-                                    if (text.Substring(1, 2).Equals("E6"))
+                                    if (frame.Substring(1, 2).Equals("E6"))
                                     {
                                         write_counter++;
                                     }
@@ -572,7 +572,7 @@ namespace FenviRa
                                     dataReceived = true;
                                     break;
                                 case 2:
-                                    if (text.Substring(1, 2).Equals("E6"))
+                                    if (frame.Substring(1, 2).Equals("E6"))
                                     {
                                         write_counter++;
                                     }
@@ -606,7 +606,7 @@ namespace FenviRa
                             break;
                         case 4:
                             index = 7;
-                            text2 = string.Empty;
+                            record = string.Empty;
                             // Each answer carries up to eight records. A nonzero saveLastIndex
                             // gives the count for the final, shorter block.
                             if (saveLastIndex == 0)
@@ -621,42 +621,42 @@ namespace FenviRa
                             {
 
                                 /*SID can be variable in the future, so it should be determined dynamically (get SID length) */
-                                string SID = text.Substring(index, 2);
+                                string SID = frame.Substring(index, 2);
                                 int datalenght = 8;
-                                switch (text.Substring(index, 2))
+                                switch (frame.Substring(index, 2))
                                 {
                                     case "61":
-                                        text2 = text.Substring(index, 12);
+                                        record = frame.Substring(index, 12);
                                         index += 12;
                                         datalenght = 8;
                                         break;
                                     case "63":
-                                        text2 = text.Substring(index, 12);
+                                        record = frame.Substring(index, 12);
                                         index += 12;
                                         datalenght = 8;
                                         break;
                                     case "65":
-                                        text2 = text.Substring(index, 18);
+                                        record = frame.Substring(index, 18);
                                         index += 18;
                                         datalenght = 14;
                                         break;
                                     case "67":
-                                        text2 = text.Substring(index, 14);
+                                        record = frame.Substring(index, 14);
                                         index += 14;
                                         datalenght = 8;
                                         break;
                                     case "68":
-                                        text2 = text.Substring(index, 12);
+                                        record = frame.Substring(index, 12);
                                         index += 12;
                                         datalenght = 8;
                                         break;
                                     case "69":
-                                        text2 = text.Substring(index, 12);
+                                        record = frame.Substring(index, 12);
                                         index += 12;
                                         datalenght = 8;
                                         break;
                                     case "6B":
-                                        text2 = text.Substring(index, 8);
+                                        record = frame.Substring(index, 8);
                                         index += 8;
                                         datalenght = 8;
                                         break;
@@ -664,21 +664,21 @@ namespace FenviRa
                                 // In the CRC record, "0000" at chars 4..7 means there is no CRC.
                                 // Otherwise the four hex chars from 8 are kept and written into
                                 // the saved file.
-                                if (param_crc_sid.Equals(text2.Substring(0, 4)))
+                                if (param_crc_sid.Equals(record.Substring(0, 4)))
                                 {
-                                    if (text2.Substring(4, 4).Equals("0000"))
+                                    if (record.Substring(4, 4).Equals("0000"))
                                     {
                                         crc_found = false;
                                     }
                                     else
                                     {
                                         crc_found = true;
-                                        param_crc_value = int.Parse(text2.Substring(8, 4), NumberStyles.HexNumber);
+                                        param_crc_value = int.Parse(record.Substring(8, 4), NumberStyles.HexNumber);
                                     }
                                 }
                                 // Record i lands in saveDataReceived[receivedIndex[i]], so
                                 // SaveParametres reads them in command order.
-                                saveDataReceived[receivedIndex[i]] = text2;
+                                saveDataReceived[receivedIndex[i]] = record;
                                 ProgressBar_SetValue(ProgressBarDialog.progressBar, saveCounter);
                             }
 
@@ -710,7 +710,7 @@ namespace FenviRa
                             break;
                         case 6:
                             index = 7;
-                            text2 = string.Empty;
+                            record = string.Empty;
                             if (zalohaLastIndex == 0)
                             {
                                 lenght = 8;
@@ -723,19 +723,19 @@ namespace FenviRa
                             {
 
                                 // Only "72" and "73" records of 12 chars are read here. The slot
-                                // is filled from text2 whatever the SID.
-                                switch (text.Substring(index, 2))
+                                // is filled from record whatever the SID.
+                                switch (frame.Substring(index, 2))
                                 {
                                     case "72":
-                                        text2 = text.Substring(index, 12);
+                                        record = frame.Substring(index, 12);
                                         index += 12;
                                         break;
                                     case "73":
-                                        text2 = text.Substring(index, 12);
+                                        record = frame.Substring(index, 12);
                                         index += 12;
                                         break;
                                 }
-                                zalohaReceived[receivedIndex[i]] = text2;
+                                zalohaReceived[receivedIndex[i]] = record;
                             }
                             // DisplayZaloha runs once endZaloha is set, and polling then resumes.
                             if (endZaloha)
