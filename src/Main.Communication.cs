@@ -941,24 +941,24 @@ namespace FenviRa
         {
             try
             {
-                ObservableCollection<string> text = new ObservableCollection<string>();
+                ObservableCollection<string> lines = new ObservableCollection<string>();
 
-                // text2 holds the current header, and a new header is written each time the record
-                // SID changes. Because it starts at "81", a first record with SID "01" gets no
-                // header.
-                string text2 = "81";
+                // section holds the current header, and a new header is written each time the
+                // record SID changes. Because it starts at "81", a first record with SID "01" gets
+                // no header.
+                string section = "81";
                 int i = 0;
                 // The count check below only passes with the four [Sys] lines plus seven section
                 // headers, or twelve lines in total when a crc line is added.
                 int noOfSystemRows = 11;
 
-                text.Add("[Sys]");
-                text.Add("typ=" + toolStripStatusLabelDatabaseVersion.Text);
-                text.Add("procesorID=" + getUUID());
-                text.Add("numberCU=" + CUnumber);
+                lines.Add("[Sys]");
+                lines.Add("typ=" + toolStripStatusLabelDatabaseVersion.Text);
+                lines.Add("procesorID=" + getUUID());
+                lines.Add("numberCU=" + CUnumber);
                 if (!param_crc_sid.Equals("") && crc_found)
                 {
-                    text.Add("crc=" + param_crc_value.ToString("X4"));
+                    lines.Add("crc=" + param_crc_value.ToString("X4"));
                     noOfSystemRows = 12;
                 }
 
@@ -966,12 +966,12 @@ namespace FenviRa
                 {
                     if (saveDataReceived[i] != null)
                     {
-                        if (Int32.Parse(text2, System.Globalization.NumberStyles.HexNumber) - 128 != Int32.Parse(saveDataReceived[i].Substring(0, 2), System.Globalization.NumberStyles.HexNumber))
+                        if (Int32.Parse(section, System.Globalization.NumberStyles.HexNumber) - 128 != Int32.Parse(saveDataReceived[i].Substring(0, 2), System.Globalization.NumberStyles.HexNumber))
                         {
-                            text2 = (int.Parse(saveDataReceived[i].Substring(0, 2), NumberStyles.HexNumber) + 128).ToString("X2");
-                            text.Add("[" + text2 + "]");
+                            section = (int.Parse(saveDataReceived[i].Substring(0, 2), NumberStyles.HexNumber) + 128).ToString("X2");
+                            lines.Add("[" + section + "]");
                         }
-                        text.Add(saveDataReceived[i].Substring(2, 2) + "=" + saveDataReceived[i].Substring(4));
+                        lines.Add(saveDataReceived[i].Substring(2, 2) + "=" + saveDataReceived[i].Substring(4));
                     }
                 }
 
@@ -983,7 +983,7 @@ namespace FenviRa
                     ShowErrorDialog(labels[4], labels[47], 0);
                     return;
                 }
-                if (!(saveCMD.Count + noOfSystemRows == text.Count))
+                if (!(saveCMD.Count + noOfSystemRows == lines.Count))
                 {
                     ShowErrorDialog(labels[4], labels[47], 0);
                     return;
@@ -992,7 +992,7 @@ namespace FenviRa
 
                 // The path comes from saveFileDialog_savePar. Any exception in building or writing
                 // the file reports labels[52].
-                File.WriteAllLines(saveFileDialog_savePar.FileName, text);
+                File.WriteAllLines(saveFileDialog_savePar.FileName, lines);
                 ShowErrorDialog(labels[2], labels[3], 3);
             }
             catch (Exception)
