@@ -811,10 +811,10 @@ namespace FenviRa
         /// is 10, so bits 1 and 3 are set: the error label shows, the warning hides, and text 3
         /// pops up.
         /// </summary>
-        private void ProcessStateCMD(string s)
+        private void ProcessStateCMD(string record)
         {
             if (com_protocol == 0) return;
-            int state = int.Parse(s.Substring(s.Length - 4, 4), NumberStyles.HexNumber);
+            int state = int.Parse(record.Substring(record.Length - 4, 4), NumberStyles.HexNumber);
             if ((state & 1) != 0)
             {
                 showWarningLabel(true, stavovaZprava_texty.Split(';')[0]);
