@@ -621,44 +621,35 @@ namespace FenviRa
                             {
 
                                 /*SID can be variable in the future, so it should be determined dynamically (get SID length) */
-                                string SID = frame.Substring(index, 2);
-                                int datalenght = 8;
                                 switch (frame.Substring(index, 2))
                                 {
                                     case "61":
                                         record = frame.Substring(index, 12);
                                         index += 12;
-                                        datalenght = 8;
                                         break;
                                     case "63":
                                         record = frame.Substring(index, 12);
                                         index += 12;
-                                        datalenght = 8;
                                         break;
                                     case "65":
                                         record = frame.Substring(index, 18);
                                         index += 18;
-                                        datalenght = 14;
                                         break;
                                     case "67":
                                         record = frame.Substring(index, 14);
                                         index += 14;
-                                        datalenght = 8;
                                         break;
                                     case "68":
                                         record = frame.Substring(index, 12);
                                         index += 12;
-                                        datalenght = 8;
                                         break;
                                     case "69":
                                         record = frame.Substring(index, 12);
                                         index += 12;
-                                        datalenght = 8;
                                         break;
                                     case "6B":
                                         record = frame.Substring(index, 8);
                                         index += 8;
-                                        datalenght = 8;
                                         break;
                                 }
                                 // In the CRC record, "0000" at chars 4..7 means there is no CRC.
