@@ -41,8 +41,7 @@ namespace FenviRa
                         // widen the field and shift the layout.
                         frame += length.ToString("X4");
                         frame += payload;
-                        string cs = Write_CS(frame);
-                        frame += cs;
+                        frame += Write_CS(frame);
                         // Frames are only queued here. State 3 removes the head once the device
                         // answers.
                         writeDataFIFO.Add(frame);
@@ -56,8 +55,7 @@ namespace FenviRa
                     int length = payload.Length;
                     frame += length.ToString("X4");
                     frame += payload;
-                    string cs = Write_CS(frame);
-                    frame += cs;
+                    frame += Write_CS(frame);
                     writeDataFIFO.Add(frame);
                     writeDataReq = true;
                 }
