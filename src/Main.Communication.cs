@@ -24,7 +24,7 @@ namespace FenviRa
         /// </summary>
         public void SendData_write(string SID, string index, string data, bool confirmEN = true)
         {
-            if (com_protocol != 0)
+            if (com_protocol != COM_PROT_OFFLINE)
             {
                 if (Settings.Default.ConfirmChange && confirmEN)
                 {
@@ -297,13 +297,13 @@ namespace FenviRa
                                     ShowErrorDialog(labels[4], labels[57] + upload_data_DB, 0);
                                     switch (com_protocol)
                                     {
-                                        case 1:
+                                        case COM_PROT_SERIAL:
                                             CloseSerial();
                                             break;
-                                        case 2:
+                                        case COM_PROT_BLUETOOTH:
                                             BluetoothConnection.disconnect();
                                             break;
-                                        case 0: break;
+                                        case COM_PROT_OFFLINE: break;
                                     }
                                     break;
                                 }
@@ -413,7 +413,7 @@ namespace FenviRa
                                     if (SetMode_EN && record.StartsWith(setMode_read))
                                         if (record.Substring(4, 4).Equals("FFFF"))
                                         {
-                                            if (com_protocol != 0)
+                                            if (com_protocol != COM_PROT_OFFLINE)
                                                 showSetMode(setMode_name);
                                         }
                                         else
@@ -802,7 +802,7 @@ namespace FenviRa
         /// </summary>
         private void ProcessStateCMD(string record)
         {
-            if (com_protocol == 0) return;
+            if (com_protocol == COM_PROT_OFFLINE) return;
             int state = int.Parse(record.Substring(record.Length - 4, 4), NumberStyles.HexNumber);
             if ((state & 1) != 0)
             {
@@ -998,13 +998,13 @@ namespace FenviRa
             // on the saved COM port, and it refuses while Bluetooth is in use.
             switch (com_protocol)
             {
-                case 1:
+                case COM_PROT_SERIAL:
                     nacti_HW_klic(true);
                     break;
-                case 2:
+                case COM_PROT_BLUETOOTH:
                     ShowErrorDialog(labels[4], labels[38], 0);
                     break;
-                case 0:
+                case COM_PROT_OFFLINE:
                     SerialConnection.connect(Settings.Default.COM_port, false);
                     break;
             }
@@ -1029,13 +1029,13 @@ namespace FenviRa
         {
             switch (com_protocol)
             {
-                case 1:
+                case COM_PROT_SERIAL:
                     ShowErrorDialog(labels[4], labels[37], 0);
                     break;
-                case 2:
+                case COM_PROT_BLUETOOTH:
                     nacti_HW_klic(true);
                     break;
-                case 0:
+                case COM_PROT_OFFLINE:
                     // When idle this auto-connects over Bluetooth, and it refuses while serial is
                     // in use.
                     BluetoothConnection.autoConnect(false);
