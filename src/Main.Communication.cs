@@ -260,7 +260,7 @@ namespace FenviRa
                     // data.
                     switch (com_status)
                     {
-                        case 0:
+                        case (int)STAV_KOM.STAV_OFFLINE:
                             // Only the "E5001000" answer moves on, and its version is the six
                             // chars from 13. Any other frame only counts as a response, and state
                             // 0 keeps waiting.
@@ -320,7 +320,7 @@ namespace FenviRa
                             }
                             dataReceived = true;
                             break;
-                        case 1:
+                        case (int)STAV_KOM.STAV_INICIALIZACE:
                             // Compares the answer's SID plus chars 7..8 with CUnumber_SID.
                             // CUnumber is the 10 chars from 13.
                             if ((frame.Substring(1, 2) + frame.Substring(7, 2)).Equals(CUnumber_SID))
@@ -333,17 +333,17 @@ namespace FenviRa
                                 if (uploadParamsReq)
                                 {
                                     uploadParamsReq = false;
-                                    com_status = 5;
+                                    com_status = (int)STAV_KOM.STAV_NAHRAVANI_PRAV_Z_DB;
                                 }
                                 else
                                 {
-                                    com_status = 2;
+                                    com_status = (int)STAV_KOM.STAV_CTENI_PRAV_DB;
                                 }
                             }
                             dataReceived = true;
                             notResponseCounter = 0;
                             break;
-                        case 2:
+                        case (int)STAV_KOM.STAV_CTENI_PRAV_DB:
                             // Records follow the 7-char header of ESC, SID and length. Each record
                             // is SID(2), index(2), then the value. Record lengths by SID are:
                             // 61/63/68/69 are 12, 65 is 18, 67 is 14, 6B/6C are 8. lenght is the
@@ -487,7 +487,7 @@ namespace FenviRa
                                 }
                             }
                             break;
-                        case 3:
+                        case (int)STAV_KOM.STAV_ZAPIS_PRAV:
                             // write_counter steps through the write exchange. 0 drops the sent
                             // frame from writeDataFIFO. 2 and 3 advance only on an "E6" answer. 4
                             // checks the read-back. Every other count just advances.
@@ -584,7 +584,7 @@ namespace FenviRa
                                     break;
                             }
                             break;
-                        case 5:
+                        case (int)STAV_KOM.STAV_NAHRAVANI_PRAV_Z_DB:
                             // Each answer advances the progress by one UploadParams entry. The
                             // answer to the last entry returns to state 2 and clears
                             // DB_upload_memory.
@@ -595,14 +595,14 @@ namespace FenviRa
                             }
                             else
                             {
-                                com_status = 2;
+                                com_status = (int)STAV_KOM.STAV_CTENI_PRAV_DB;
                                 if (ProgressBarDialog.IsOpen)
                                     Form_Close(ProgressBarDialog);
                                 ShowErrorDialog(labels[2], labels[53], 3);
                                 DB_upload_memory = "";
                             }
                             break;
-                        case 4:
+                        case (int)STAV_KOM.STAV_ULOZENI_NA_DEVICE:
                             index = 7;
                             record = string.Empty;
                             // Each answer carries up to eight records. A nonzero saveLastIndex
@@ -694,10 +694,10 @@ namespace FenviRa
                                 }
                                 Timeout_enabled();
                                 load_view();
-                                com_status = 2;
+                                com_status = (int)STAV_KOM.STAV_CTENI_PRAV_DB;
                             }
                             break;
-                        case 6:
+                        case (int)STAV_KOM.STAV_CTENI_Z_DEVICE:
                             index = 7;
                             record = string.Empty;
                             if (zalohaLastIndex == 0)
@@ -730,7 +730,7 @@ namespace FenviRa
                             if (endZaloha)
                             {
                                 DisplayZaloha();
-                                com_status = 2;
+                                com_status = (int)STAV_KOM.STAV_CTENI_PRAV_DB;
                             }
                             break;
                     }
@@ -748,18 +748,18 @@ namespace FenviRa
                         writeDataFIFO.Clear();
                         saveCounter = 0;
                         saveLastIndex = 0;
-                        com_status = 4;
+                        com_status = (int)STAV_KOM.STAV_ULOZENI_NA_DEVICE;
                     }
                     if (writeDataReq)
                     {
                         writeDataReq = false;
-                        com_status = 3;
+                        com_status = (int)STAV_KOM.STAV_ZAPIS_PRAV;
                     }
                     if (uploadParamsReq)
                     {
                         // uploadParamsReq is cleared only in states 0 and 1. Until then every
                         // valid frame forces state 1.
-                        com_status = 1;
+                        com_status = (int)STAV_KOM.STAV_INICIALIZACE;
                     }
                     if (readZalohaReq)
                     {
@@ -768,7 +768,7 @@ namespace FenviRa
                         writeDataFIFO.Clear();
                         zalohaCounter = 0;
                         zalohaLastIndex = 0;
-                        com_status = 6;
+                        com_status = (int)STAV_KOM.STAV_CTENI_Z_DEVICE;
                     }
 
                     // Any valid frame resets the no-response count.
