@@ -36,21 +36,21 @@ namespace FenviRa
                 // Any open link is closed before loading. The serial close runs on its own thread,
                 // so the load does not wait for the port; com_protocol is reset at once either
                 // way.
-                if (com_protocol != 0)
+                if (com_protocol != COM_PROT_OFFLINE)
                 {
                     OnDisconnect(false);
                     switch (com_protocol)
                     { 
-                        case 1: Thread Thread_CloseSerial = new Thread(CloseSerial);
+                        case COM_PROT_SERIAL: Thread Thread_CloseSerial = new Thread(CloseSerial);
                             Thread_CloseSerial.Start();
                             break;
-                        case 2: BluetoothConnection.disconnect();
+                        case COM_PROT_BLUETOOTH: BluetoothConnection.disconnect();
                             break;
-                        case 0:
+                        case COM_PROT_OFFLINE:
                             break;
                     }
                 }
-                com_protocol = 0;
+                com_protocol = COM_PROT_OFFLINE;
                 if (databases != null)
                 {
                     for (int i = 0; i < databases.Length; i++)
@@ -558,7 +558,7 @@ namespace FenviRa
         private void withRestrictionToolStripMenuItem_Click(object sender, EventArgs e)
         {
             DB_upload_memory = toolStripStatusLabelDatabaseVersion.Text;
-            if (com_protocol == 0)
+            if (com_protocol == COM_PROT_OFFLINE)
             {
                 baudRateOK = false;
                 connectLast();
@@ -659,7 +659,7 @@ namespace FenviRa
 
             // Checked only when a link is up: the file's database version must equal the one in
             // the status bar. Otherwise the upload item is re-enabled and nothing is sent.
-            if (com_protocol != 0)
+            if (com_protocol != COM_PROT_OFFLINE)
             {
                 if (!upload_data_DB.Equals(toolStripStatusLabelDatabaseVersion.Text))
                 {
@@ -691,7 +691,7 @@ namespace FenviRa
         private void controlUnitExchangeToolStripMenuItem_Click(object sender, EventArgs e)
         {
             DB_upload_memory = toolStripStatusLabelDatabaseVersion.Text;
-            if (com_protocol == 0)
+            if (com_protocol == COM_PROT_OFFLINE)
             {
                 baudRateOK = false;
                 connectLast();
@@ -783,7 +783,7 @@ namespace FenviRa
             UploadParams.Add(createWriteCMD("6C00", "", Write_CS(createWriteCMD("6C00", "", string.Empty))));
             UploadParams_timeout_collection.Add(SERIAL_TIMEOUT);
 
-            if (com_protocol != 0)
+            if (com_protocol != COM_PROT_OFFLINE)
             {
                 if (!upload_data_DB.Equals(toolStripStatusLabelDatabaseVersion.Text))
                 {
