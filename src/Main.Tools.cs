@@ -93,7 +93,7 @@ namespace FenviRa
         private void ReOpen()
         {
             // With com_protocol 0 the method stops here and the open windows stay.
-            if (com_protocol == 0) return;
+            if (com_protocol == COM_PROT_OFFLINE) return;
             SaveLockEN = true;
             
             for (int format = 0; format < databases.Length; format++)
@@ -721,7 +721,7 @@ namespace FenviRa
                 Form_table[i].FormClosed += new FormClosedEventHandler(Form_table_Closed);
                 activeWindow++;
                 // Parameters are displayed only when com_protocol is 0 and loadData is set.
-                if (com_protocol == 0 && loadData != null) DisplayParams(DBs[i], i);
+                if (com_protocol == COM_PROT_OFFLINE && loadData != null) DisplayParams(DBs[i], i);
 
                 Form_SetSize(Form_table[i], new Size(400, 500));
 
@@ -901,7 +901,7 @@ namespace FenviRa
                     DialogResult dialog = MessageBox.Show(this,labels[42],labels[0], MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                     if (dialog == System.Windows.Forms.DialogResult.Yes)
                     {
-                        if (com_protocol != 0)
+                        if (com_protocol != COM_PROT_OFFLINE)
                         {
                             // setMode_write needs at least four characters: two for m1 and two for
                             // m2.
