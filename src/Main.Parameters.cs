@@ -107,8 +107,6 @@ namespace FenviRa
 
                 for (int i = 0; i < databaseArray.Length; i++)
                 {
-                    string temp = databaseArray[i].Substring(0, 4);
-                    string temp1 = loadData_raw[1].Substring(4, 2) + loadData_raw[1].Substring(8, 2);
                     // A database is chosen when the first four characters of its file name equal
                     // characters 4–5 plus 8–9 of the file's second line. For example, "ab" at 4–5
                     // and "cd" at 8–9 select a file starting "abcd". Only the first match is used,
