@@ -93,8 +93,8 @@ namespace FenviRa
 
                 // Databases are looked up under the current working directory, which can differ
                 // from the program folder.
-                DirectoryInfo d = new DirectoryInfo(Directory.GetCurrentDirectory() + "\\Databases");
-                FileInfo[] Files = d.GetFiles("*.mdb");
+                DirectoryInfo databaseDir = new DirectoryInfo(Directory.GetCurrentDirectory() + "\\Databases");
+                FileInfo[] Files = databaseDir.GetFiles("*.mdb");
                 string databaseList = "";
                 bool MDB_file_found = false;
                 foreach (FileInfo file in Files)
@@ -332,13 +332,13 @@ namespace FenviRa
                             // same position of the value's bit string is shown after characters
                             // 4–7 of the entry. The value's bit string must be at least as long as
                             // the mask's, or the indexing throws.
-                            string dataTemp = GetBinaryString(int.Parse(data.Substring(data.Length - byteCnt, byteCnt), System.Globalization.NumberStyles.HexNumber));
-                            string dataTemp2 = GetBinaryString(int.Parse(valueList[k]));
-                            for (int i2 = 0; i2 < dataTemp2.Length; i2++)
+                            string valueBits = GetBinaryString(int.Parse(data.Substring(data.Length - byteCnt, byteCnt), System.Globalization.NumberStyles.HexNumber));
+                            string maskBits = GetBinaryString(int.Parse(valueList[k]));
+                            for (int bit = 0; bit < maskBits.Length; bit++)
                             {
-                                if (dataTemp2[i2].Equals('1'))
+                                if (maskBits[bit].Equals('1'))
                                 {
-                                    ((Form_Table)(Form_table[formIndex])).updateValues(data.Substring(4, 4) + dataTemp[i2], k);
+                                    ((Form_Table)(Form_table[formIndex])).updateValues(data.Substring(4, 4) + valueBits[bit], k);
                                 }
                             }
                         }                        
@@ -391,24 +391,24 @@ namespace FenviRa
                     valueList = GetDataTableColumn(i, 15);
                     label_order = GetDataTableColumn(i, ley_order_index);
                     user_enabled = GetDataTableColumn(i, 2);
-                    for (int i1 = 0; i1 < adress.Length; i1++) //For CU designation
+                    for (int row = 0; row < adress.Length; row++) //For CU designation
                     {
-                        if (!valueList[i1].Equals("")) //Have unit
+                        if (!valueList[row].Equals("")) //Have unit
                         {
-                            string temp = GetBinaryString(int.Parse(valueList[i1]));
+                            string maskBits = GetBinaryString(int.Parse(valueList[row]));
                             // Same selection as in controlUnitExchangeToolStripMenuItem_Click:
                             // mask "0" qualifies without the 'E' permission, and mask "14" never
                             // qualifies. Other masks need their last or second-last binary
                             // character set plus 'E'.
-                            if (((temp[temp.Length - 1].Equals('1') || temp[temp.Length - 2].Equals('1')) && user_enabled[i1][user].Equals('E') || valueList[i1].Equals("0"))
-                                && !valueList[i1].Equals("14"))
+                            if (((maskBits[maskBits.Length - 1].Equals('1') || maskBits[maskBits.Length - 2].Equals('1')) && user_enabled[row][user].Equals('E') || valueList[row].Equals("0"))
+                                && !valueList[row].Equals("14"))
                             { // is common data change or step 1(DA change and STI change)
                                 found = false;
                                 // Duplicate addresses are dropped; the label of the first
                                 // occurrence is kept.
                                 for (int ii = 0; ii < RestrictedLabelValues.Count; ii++)
                                 {
-                                    if (RestrictedLabelValues[ii] == adress[i1])
+                                    if (RestrictedLabelValues[ii] == adress[row])
                                     {
                                         found = true;
                                         break;
@@ -416,8 +416,8 @@ namespace FenviRa
                                 }
                                 if (!found)
                                 {
-                                    RestrictedLabelValues.Add(adress[i1]);
-                                    RestrictedLables.Add(label_order[i1]);
+                                    RestrictedLabelValues.Add(adress[row]);
+                                    RestrictedLables.Add(label_order[row]);
                                 }
                             }
                         }
@@ -429,12 +429,12 @@ namespace FenviRa
             for (int i = 0; i < RestrictedLabelValues.Count; i++) //For restricted adress   
             {
                 found = false;
-                for (int i1 = 0; i1 < data.Length; i1++) //For CU designation
+                for (int cmdIndex = 0; cmdIndex < data.Length; cmdIndex++) //For CU designation
                 {
                     // The address is rebuilt from characters 1–2 and 7–8 of each queued command,
                     // the same key the upload builders use to skip duplicates.
-                    string temp = data[i1].Substring(1, 2) + data[i1].Substring(7, 2);
-                    if (temp.StartsWith(RestrictedLabelValues[i]))
+                    string commandAdress = data[cmdIndex].Substring(1, 2) + data[cmdIndex].Substring(7, 2);
+                    if (commandAdress.StartsWith(RestrictedLabelValues[i]))
                     {
                         found = true;
                         break;
@@ -496,17 +496,17 @@ namespace FenviRa
                     valueList = GetDataTableColumn(i, 15);
                     label_order = GetDataTableColumn(i, ley_order_index);
                     user_enabled = GetDataTableColumn(i, 2);
-                    for (int i1 = 0; i1 < adress.Length; i1++) //For CU designation
+                    for (int row = 0; row < adress.Length; row++) //For CU designation
                     {
-                        if (!valueList[i1].Equals("")) //Have unit
+                        if (!valueList[row].Equals("")) //Have unit
                         {
-                            string temp = GetBinaryString(int.Parse(valueList[i1]));
-                            if (temp[temp.Length - 1].Equals('1') && user_enabled[i1][user].Equals('E'))
+                            string maskBits = GetBinaryString(int.Parse(valueList[row]));
+                            if (maskBits[maskBits.Length - 1].Equals('1') && user_enabled[row][user].Equals('E'))
                             { // is common data change
                                 found = false;
                                 for (int ii = 0; ii < RestrictedLabelValues.Count; ii++)
                                 {
-                                    if (RestrictedLabelValues[ii] == adress[i1])
+                                    if (RestrictedLabelValues[ii] == adress[row])
                                     {
                                         found = true;
                                         break;
@@ -514,8 +514,8 @@ namespace FenviRa
                                 }
                                 if (!found)
                                 {
-                                    RestrictedLabelValues.Add(adress[i1]);
-                                    RestrictedLables.Add(label_order[i1]);
+                                    RestrictedLabelValues.Add(adress[row]);
+                                    RestrictedLables.Add(label_order[row]);
                                 }
                             }
                         }
@@ -527,10 +527,10 @@ namespace FenviRa
             for (int i = 0; i < RestrictedLabelValues.Count; i++) //For restricted adress   
             {
                 found = false;
-                for (int i1 = 0; i1 < data.Length; i1++) //For CU designation
+                for (int cmdIndex = 0; cmdIndex < data.Length; cmdIndex++) //For CU designation
                 {
-                    string temp = data[i1].Substring(1, 2) + data[i1].Substring(7, 2);
-                    if (temp.StartsWith(RestrictedLabelValues[i]))
+                    string commandAdress = data[cmdIndex].Substring(1, 2) + data[cmdIndex].Substring(7, 2);
+                    if (commandAdress.StartsWith(RestrictedLabelValues[i]))
                     {
                         found = true;
                         break;
@@ -596,18 +596,18 @@ namespace FenviRa
             {
                 if (databases_[k].StartsWith("x"))
                 {
-                    string[] ueid_adress = DBs[k].Rows.Cast<DataRow>().Select(row => row[5].ToString()).ToArray();
+                    string[] exchange_adress = DBs[k].Rows.Cast<DataRow>().Select(row => row[5].ToString()).ToArray();
                     string[] parameter_adress = DBs[k].Rows.Cast<DataRow>().Select(row => row[3].ToString()).ToArray();
                     string[] valueList = DBs[k].Rows.Cast<DataRow>().Select(row => row[15].ToString()).ToArray(); //Common data exchange 1 =EE
                     string[] user_enabled = DBs[k].Rows.Cast<DataRow>().Select(row => row[2].ToString()).ToArray(); //Who can edit (E,S,m,H)
                     string[] upload_delay = DBs[k].Rows.Cast<DataRow>().Select(row => row[6].ToString()).ToArray();
 
-                    for (int i = 0; i < ueid_adress.Length; i++) //For CU designation
+                    for (int i = 0; i < exchange_adress.Length; i++) //For CU designation
                     {
                         if (!valueList[i].Equals("")) //Have unit
                         {
-                            string temp = GetBinaryString(int.Parse(valueList[i]));
-                            if (temp[temp.Length - 1].Equals('1') && user_enabled[i][user].Equals('E'))
+                            string maskBits = GetBinaryString(int.Parse(valueList[i]));
+                            if (maskBits[maskBits.Length - 1].Equals('1') && user_enabled[i][user].Equals('E'))
                             { // is common data change
                                 foreach (string item in loadData)
                                 {
@@ -620,22 +620,22 @@ namespace FenviRa
                                             // entry, or the last 10 for section 65.
                                             if (item.Substring(0, 2).Equals("65")) cnt = 10;
                                             string valueToUpload = item.Substring(item.Length - cnt, cnt);
-                                            if (!ueid_adress[i].Equals("")) //if no data exchange adress is set, do not use it
+                                            if (!exchange_adress[i].Equals("")) //if no data exchange adress is set, do not use it
                                             {
-                                                bool switch1 = false;
+                                                bool alreadyQueued = false;
                                                 // Skipped if a command for this exchange address is
                                                 // already queued.
-                                                for (int i1 = 0; i1 < UploadParams.Count; i1++)
+                                                for (int cmdIndex = 0; cmdIndex < UploadParams.Count; cmdIndex++)
                                                 {
-                                                    if (ueid_adress[i].Equals(UploadParams[i1].Substring(1, 2) + UploadParams[i1].Substring(7, 2)))
+                                                    if (exchange_adress[i].Equals(UploadParams[cmdIndex].Substring(1, 2) + UploadParams[cmdIndex].Substring(7, 2)))
                                                     {
-                                                        switch1 = true;
+                                                        alreadyQueued = true;
                                                     }
                                                 }
 
-                                                if (!switch1)
+                                                if (!alreadyQueued)
                                                 {
-                                                    UploadParams.Add(createWriteCMD(ueid_adress[i], valueToUpload, Write_CS(createWriteCMD(ueid_adress[i], valueToUpload, string.Empty))));
+                                                    UploadParams.Add(createWriteCMD(exchange_adress[i], valueToUpload, Write_CS(createWriteCMD(exchange_adress[i], valueToUpload, string.Empty))));
                                                     // Column 6 must hold an integer; a parse failure is
                                                     // not caught in this handler.
                                                     UploadParams_timeout_collection.Add(int.Parse(upload_delay[i]));
@@ -726,22 +726,22 @@ namespace FenviRa
             {
                 if (databases_[k].StartsWith("x"))
                 {
-                    string[] ueid_adress = DBs[k].Rows.Cast<DataRow>().Select(row => row[5].ToString()).ToArray();
+                    string[] exchange_adress = DBs[k].Rows.Cast<DataRow>().Select(row => row[5].ToString()).ToArray();
                     string[] parameter_adress = DBs[k].Rows.Cast<DataRow>().Select(row => row[3].ToString()).ToArray();
                     string[] valueList = DBs[k].Rows.Cast<DataRow>().Select(row => row[15].ToString()).ToArray(); //Common data exchange 1 =EE
                     string[] user_enabled = DBs[k].Rows.Cast<DataRow>().Select(row => row[2].ToString()).ToArray(); //Who can edit (E,S,m,H)
                     string[] upload_delay = DBs[k].Rows.Cast<DataRow>().Select(row => row[6].ToString()).ToArray();
 
-                    for (int i = 0; i < ueid_adress.Length; i++) //For CU designation
+                    for (int i = 0; i < exchange_adress.Length; i++) //For CU designation
                     {
                         if (!valueList[i].Equals("")) //Have unit
                         {
-                            string temp = GetBinaryString(int.Parse(valueList[i]));
+                            string maskBits = GetBinaryString(int.Parse(valueList[i]));
                             // && binds tighter than ||, so a mask of exactly "0" qualifies
                             // whatever the permission character. Masks tested by their last or
                             // second-last binary character also need 'E' at position user. Mask
                             // "14" never qualifies.
-                            if (((temp[temp.Length - 1].Equals('1') || temp[temp.Length - 2].Equals('1')) && user_enabled[i][user].Equals('E') || valueList[i].Equals("0"))
+                            if (((maskBits[maskBits.Length - 1].Equals('1') || maskBits[maskBits.Length - 2].Equals('1')) && user_enabled[i][user].Equals('E') || valueList[i].Equals("0"))
                                 && !valueList[i].Equals("14"))
                             { // is common data change or step 1(DA change and STI change)
                                 foreach (string item in loadData)
@@ -753,19 +753,19 @@ namespace FenviRa
                                             int cnt = 4;
                                             if (item.Substring(0, 2).Equals("65")) cnt = 10;
                                             string valueToUpload = item.Substring(item.Length - cnt, cnt);
-                                            if (!ueid_adress[i].Equals("")) //if no data exchange adress is set, do not use it
+                                            if (!exchange_adress[i].Equals("")) //if no data exchange adress is set, do not use it
                                             {
-                                                bool switch1 = false;
-                                                for (int i1 = 0; i1 < UploadParams.Count; i1++)
+                                                bool alreadyQueued = false;
+                                                for (int cmdIndex = 0; cmdIndex < UploadParams.Count; cmdIndex++)
                                                 {
-                                                    if (ueid_adress[i].Equals(UploadParams[i1].Substring(1, 2) + UploadParams[i1].Substring(7, 2)))
+                                                    if (exchange_adress[i].Equals(UploadParams[cmdIndex].Substring(1, 2) + UploadParams[cmdIndex].Substring(7, 2)))
                                                     {
-                                                        switch1 = true;
+                                                        alreadyQueued = true;
                                                     }
                                                 }
-                                                if (!switch1)
+                                                if (!alreadyQueued)
                                                 {
-                                                    UploadParams.Add(createWriteCMD(ueid_adress[i], valueToUpload, Write_CS(createWriteCMD(ueid_adress[i], valueToUpload, string.Empty))));
+                                                    UploadParams.Add(createWriteCMD(exchange_adress[i], valueToUpload, Write_CS(createWriteCMD(exchange_adress[i], valueToUpload, string.Empty))));
                                                     UploadParams_timeout_collection.Add(int.Parse(upload_delay[i]));
                                                 }
                                             }
