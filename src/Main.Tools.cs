@@ -96,9 +96,9 @@ namespace FenviRa
             if (com_protocol == COM_PROT_OFFLINE) return;
             SaveLockEN = true;
             
-            for (int format = 0; format < databases.Length; format++)
+            for (int i = 0; i < databases.Length; i++)
             {                
-                if (Form_table[format] != null) Form_Close(Form_table[format]);
+                if (Form_table[i] != null) Form_Close(Form_table[i]);
             }
             foreach (TabPage tabpage in tabControl_Containter.TabPages)
             {
@@ -165,13 +165,13 @@ namespace FenviRa
                             // Border "1" means the window is borderless, which is how it sits
                             // inside a tab page.
                             if (Form_table[i].FormBorderStyle == FormBorderStyle.None) border = "1"; else border = "0";
-                            string a; string b; string c; string d;
+                            string index; string width; string height; string x;
                             String col1 = " "; String col2 = " "; String col3 = " "; String col4 = " ";
-                            a = i.ToString();
-                            b = Form_table[i].Size.Width.ToString();
-                            c = Form_table[i].Size.Height.ToString();
-                            d = Form_table[i].Location.X.ToString();
-                            String e = Form_table[i].Location.Y.ToString();
+                            index = i.ToString();
+                            width = Form_table[i].Size.Width.ToString();
+                            height = Form_table[i].Size.Height.ToString();
+                            x = Form_table[i].Location.X.ToString();
+                            String y = Form_table[i].Location.Y.ToString();
 
                             // Column widths exist only for table windows; graph windows store a
                             // single space in each of the four width fields.
@@ -186,7 +186,7 @@ namespace FenviRa
                             // Each window appends
                             // ";index;width;height;x;y;border;col1;col2;col3;col4;". Because the
                             // prefix already ends in ";", the record holds ";;" after the key.
-                            save_text = save_text + ";" + a + ";" + b + ";" + c + ";" + d + ";" + e + ";" + border +
+                            save_text = save_text + ";" + index + ";" + width + ";" + height + ";" + x + ";" + y + ";" + border +
                                 ";" + col1 + ";" + col2 + ";" + col3 + ";" + col4 + ";";
                         }
                     }
