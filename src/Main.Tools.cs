@@ -33,8 +33,6 @@ namespace FenviRa
                 // pokud neplati podminka je uz databaze naimportovana a potrebuju prepsat na stejne jmeno
                 File.Copy(openFileDialog_importDatabase.FileName, (Directory.GetCurrentDirectory() + @"\Databases\" +
                     openFileDialog_importDatabase.FileName.Split('\\', '/').Last()));
-                rs = Directory.Exists(Directory.GetCurrentDirectory() + @"\Databases\" +
-                    openFileDialog_importDatabase.FileName);
                 ShowErrorDialog(labels[0], labels[13],3);
         }
             catch (Exception ex)
@@ -213,7 +211,6 @@ namespace FenviRa
                 }
                 catch (Exception ex)
                 {
-                    int i = 0;
                 }
             
         }
@@ -916,8 +913,7 @@ namespace FenviRa
                             // "AB0002CD" + checksum.
                             message = message + lenMessage.ToString("X4");
                             message = message + message2;
-                            string CS = Write_CS(message);
-                            message = message + CS;
+                            message = message + Write_CS(message);
                             // The frame is only queued; writeDataReq marks that the queue has
                             // something to send.
                             writeDataFIFO.Add(message);
