@@ -27,8 +27,8 @@ namespace FenviRa
         {
             try
             {
-            bool rs = Directory.Exists(Directory.GetCurrentDirectory() + @"\Databases");
-            if (rs == false) Directory.CreateDirectory(Directory.GetCurrentDirectory() + @"\Databases");
+            bool databasesExist = Directory.Exists(Directory.GetCurrentDirectory() + @"\Databases");
+            if (databasesExist == false) Directory.CreateDirectory(Directory.GetCurrentDirectory() + @"\Databases");
 
                 // pokud neplati podminka je uz databaze naimportovana a potrebuju prepsat na stejne jmeno
                 File.Copy(openFileDialog_importDatabase.FileName, (Directory.GetCurrentDirectory() + @"\Databases\" +
