@@ -450,7 +450,7 @@ namespace FenviRa
             loadSWkey();
         }
         //Set of helpToolStripMenuItem
-        private void set(string text)
+        private void setHelpText(string text)
         { this.BeginInvoke(new MethodInvoker(() =>
         {
            helpToolStripMenuItem.Text = text;
