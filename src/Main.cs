@@ -113,7 +113,7 @@ namespace FenviRa
                                 // Floating windows cascade: each new one is offset by
                                 // WRITE_MAX_MESSAGE_COUNT times (activeWindow + 1) pixels on both
                                 // axes.
-                                Form_table[i].Location = new Point(WRITE_MAX_MESSAGE_COUNT * (int)(activeWindow+1), WRITE_MAX_MESSAGE_COUNT * (int)(activeWindow + 1));
+                                Form_table[i].Location = new Point(WRITE_MAX_MESSAGE_COUNT * (activeWindow+1), WRITE_MAX_MESSAGE_COUNT * (activeWindow + 1));
                                 tabControl_Containter.SendToBack();
                                 Form_table[i].BringToFront();
                             }                                                                                    
@@ -275,8 +275,8 @@ namespace FenviRa
                         row = i,
                         offset = offsetTxt[i],
                         ReadFrequency = freqTxt[i][4],
-                        TimeoutRead = (int)readTimeout[i],
-                        TimeoutWrite = (int)writeTimeout[i],
+                        TimeoutRead = readTimeout[i],
+                        TimeoutWrite = writeTimeout[i],
                     });
             }
         }
