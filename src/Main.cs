@@ -337,8 +337,6 @@ namespace FenviRa
             receivedIndex_collection = new System.Collections.ObjectModel.ObservableCollection<int>();
             bool chech_one = false, check_zero = false;
             int TimeoutRead = 0;
-            int length;
-            string CS;
             for (int i = 0; i < cmd.Count; i++)
             {
                 if (cmd[i].ReadFrequency.Equals('1')) chech_one = true;
@@ -377,13 +375,11 @@ namespace FenviRa
                 else
                     lastZero = 0;                
             }
-            length = data.Length;
             // Unlike createWriteCMD, this length is the bare data length in characters as four hex
             // digits. For example, fifteen 4-character commands give 60, "003C".
-            message += length.ToString("X4"); // delka    
+            message += data.Length.ToString("X4"); // delka    
             message += data;
-            CS = Write_CS(message);            
-            message += CS; // data   
+            message += Write_CS(message); // checksum   
             debug = message;
             if (TimeoutRead == 0) TimeoutRead = SERIAL_TIMEOUT;
             // The whole packet waits as long as its slowest command. If no command sets a timeout,
@@ -432,11 +428,9 @@ namespace FenviRa
                     break;
                 }
             }
-            int length = data.Length;
-            message += length.ToString("X4"); // delka    
+            message += data.Length.ToString("X4"); // delka    
             message += data;
-            string CS = Write_CS(message);            
-            message += CS; // checksum         
+            message += Write_CS(message); // checksum         
             return message;
         }
         private string MakeZalohaCMD() // struktura: 0x1b + 0x60 + delka(2 byte) + data + CS
@@ -475,11 +469,9 @@ namespace FenviRa
                     break;
                 }
             }
-            int length = data.Length;
-            message += length.ToString("X4"); // delka     
+            message += data.Length.ToString("X4"); // delka     
             message += data;
-            string CS = Write_CS(message);            
-            message += CS; // checksum         
+            message += Write_CS(message); // checksum         
             return message;
         }
         private void TimerTimeout_Tick(object sender, EventArgs e) // pokud presahne cas odezvy - timeout
