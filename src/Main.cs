@@ -321,10 +321,10 @@ namespace FenviRa
         private string Write_CS(string input) // spocitej checksum
         {
             byte CS = 0x00;
-            byte[] c = System.Text.Encoding.ASCII.GetBytes(input);
-            for (int i = 0; i < c.Length; i++)
+            byte[] bytes = System.Text.Encoding.ASCII.GetBytes(input);
+            for (int i = 0; i < bytes.Length; i++)
             {
-                CS += c[i];
+                CS += bytes[i];
             }
             return CS.ToString("X2");
         }
