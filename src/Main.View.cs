@@ -194,8 +194,8 @@ namespace FenviRa
             TimerTimeoutReq.Stop();
 
             // The error is reported only while the request is still waiting without a connected
-            // device (com_protocol 0). Otherwise the elapsed timer does nothing.
-            if ((com_protocol == 0) && uploadParamsReq) // zařízení je POUZE připojena a čeká na parametry
+            // device (COM_PROT_OFFLINE). Otherwise the elapsed timer does nothing.
+            if ((com_protocol == COM_PROT_OFFLINE) && uploadParamsReq) // zařízení je POUZE připojena a čeká na parametry
             {
                 // Zavolaní chybového dialogu
                 try
@@ -727,13 +727,13 @@ namespace FenviRa
             // Nutná specifikace RS232, poslední komunikace reagovala s aplikací, a nemusí být pochopitelná
             switch (Settings.Default.last_protocol)
             {
-                // last_protocol 1 reconnects serial on the saved port and 2 reconnects Bluetooth.
-                // Any other value connects nothing.
-                case 1: // COM
+                // COM_PROT_SERIAL reconnects serial on the saved port and COM_PROT_BLUETOOTH
+                // reconnects Bluetooth. Any other value connects nothing.
+                case COM_PROT_SERIAL: // COM
                     SerialConnection.connect(Settings.Default.COM_port, false);
                     break;
 
-                case 2: // BT
+                case COM_PROT_BLUETOOTH: // BT
                     if (BluetoothConnection != null) BluetoothConnection.autoConnect(false);
                     break;
             }
