@@ -743,7 +743,7 @@ namespace FenviRa
         {
             // The Bitmap constructor scales the image into a new bitmap. The source image is left
             // as it is.
-            return (Image)(new Bitmap(imgToResize, size));
+            return new Bitmap(imgToResize, size);
         }
         //------------------------------------------------------------------------------------------------------   
         private void horizontal()
