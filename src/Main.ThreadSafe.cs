@@ -890,8 +890,8 @@ namespace FenviRa
         private void saveParametresToolStripMenuItem_Click(object sender, EventArgs e)
         {
             // An empty CUnumber means no unit is connected. In that case saving is offered only
-            // for protocol 0 with a unit number loaded from a file. With a connected unit, saving
-            // is offered only when the protocol is not 0.
+            // for COM_PROT_OFFLINE with a unit number loaded from a file. With a connected unit,
+            // saving is offered only when the protocol is not COM_PROT_OFFLINE.
             if(CUnumber.Equals(""))
             {
                 //nie je komunikacia
@@ -902,7 +902,7 @@ namespace FenviRa
                     { 
                         // Nothing is loaded and nothing is connected, so the error message depends
                         // on the protocol.
-                        if (com_protocol == 0)
+                        if (com_protocol == COM_PROT_OFFLINE)
                             ShowErrorDialog(labels[4], labels[58], 0);
                         else 
                             ShowErrorDialog(labels[4], labels[62], 0);
@@ -918,7 +918,7 @@ namespace FenviRa
                 else
                 {
                     //paralelný protokol
-                    if (com_protocol == 0)
+                    if (com_protocol == COM_PROT_OFFLINE)
                     {
                         saveFileDialog_savePar.Title = labels[12];
                         saveFileDialog_savePar.DefaultExt = "par";
@@ -940,7 +940,7 @@ namespace FenviRa
             else
             {
                 //paralelný protokol
-                if (com_protocol != 0)
+                if (com_protocol != COM_PROT_OFFLINE)
                 {
                     saveFileDialog_savePar.Title = labels[12];
                     saveFileDialog_savePar.DefaultExt = "par";
@@ -970,7 +970,7 @@ namespace FenviRa
                     //ak sa nenačítavali parametere zo súboru
                     if (loadData == null)
                     {
-                        if (com_protocol == 0)
+                        if (com_protocol == COM_PROT_OFFLINE)
                             ShowErrorDialog(labels[4], labels[58], 0);
                         else
                             ShowErrorDialog(labels[4], labels[62], 0);
@@ -986,7 +986,7 @@ namespace FenviRa
                 else
                 {
                     //paralelný protokol
-                    if (com_protocol == 0)
+                    if (com_protocol == COM_PROT_OFFLINE)
                     {
                         saveFileDialog_savePar.Title = labels[12];
                         saveFileDialog_savePar.DefaultExt = "par";
@@ -1008,7 +1008,7 @@ namespace FenviRa
             else
             {
                 //paralelný protokol
-                if (com_protocol != 0)
+                if (com_protocol != COM_PROT_OFFLINE)
                 {
                     saveFileDialog_savePar.Title = labels[12];
                     saveFileDialog_savePar.DefaultExt = "par";
