@@ -1115,13 +1115,13 @@ namespace FenviRa
                             // kept once, with the timeout of the first occurrence.
                             if (!addr[j].Equals(""))
                             {
-                                Boolean add = false;
+                                Boolean exists = false;
                                 for (int k = 0; k < saveCMD.Count; k++)
                                 {
                                     if (saveCMD[k].Equals(addr[j]))
-                                        add = true;
+                                        exists = true;
                                 }
-                                if (!add)
+                                if (!exists)
                                 {
                                     // saveCMD and saveCMD_timeout_collection are parallel lists,
                                     // and index k in one belongs to index k in the other.
