@@ -7,9 +7,9 @@ namespace FenviRa
         private void zobrazitToolStripMenuItem_Click(object sender, EventArgs e)
         {
             
-            if (this.com_protocol != 0)
+            if (this.com_protocol != COM_PROT_OFFLINE)
             {
-                if (com_status == 2)
+                if (com_status == (int)STAV_KOM.STAV_CTENI_PRAV_DB)
                 {
                     if (zobrazitToolStripMenuItem.Image != null)
                     {
@@ -56,9 +56,9 @@ namespace FenviRa
         private void aktualizovatToolStripMenuItem_Click(object sender, EventArgs e)
         {
 
-            if (this.com_protocol != 0)
+            if (this.com_protocol != COM_PROT_OFFLINE)
             {
-                if (com_status == 2)
+                if (com_status == (int)STAV_KOM.STAV_CTENI_PRAV_DB)
                 {
                     //create command
                     getZalohaCMD();
