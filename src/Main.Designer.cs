@@ -80,23 +80,23 @@ namespace FenviRa
             {
                 if (databases_[d].StartsWith("x"))
                 {
-                    string[] desc = GetDataTableColumn(d, 3);
+                    string[] addr = GetDataTableColumn(d, 3);
                     string[] timeout = GetDataTableColumn(d, 4);
 
-                    for (int i = 0; i < desc.Length; i++)
+                    for (int i = 0; i < addr.Length; i++)
                     {
-                        if (desc[i].StartsWith("63"))
+                        if (addr[i].StartsWith("63"))
                         {
                             exists = false;
                             for (int j = 0; j < zalohaCMD.Count; j++)
                             {
-                                if (zalohaCMD[j].Substring(2, 2).Equals(desc[i].Substring(2, 2)))
+                                if (zalohaCMD[j].Substring(2, 2).Equals(addr[i].Substring(2, 2)))
                                     exists = true;
                             }
                             if (!exists)
                             {
-                                zalohaCMD.Add("72" + desc[i].Substring(2, 2));
-                                zalohaCMD.Add("73" + desc[i].Substring(2, 2));
+                                zalohaCMD.Add("72" + addr[i].Substring(2, 2));
+                                zalohaCMD.Add("73" + addr[i].Substring(2, 2));
                                 zaloha_timeout_collection.Add(int.Parse(timeout[i]));
                                 zaloha_timeout_collection.Add(int.Parse(timeout[i]));
                             }
