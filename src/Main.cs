@@ -335,11 +335,11 @@ namespace FenviRa
             // Lists, in packet order, the cmd index behind each packed read command so answers can
             // be mapped back to rows. An index may appear more than once.
             receivedIndex_collection = new System.Collections.ObjectModel.ObservableCollection<int>();
-            bool chech_one = false, check_zero = false;
+            bool check_one = false, check_zero = false;
             int TimeoutRead = 0;
             for (int i = 0; i < cmd.Count; i++)
             {
-                if (cmd[i].ReadFrequency.Equals('1')) chech_one = true;
+                if (cmd[i].ReadFrequency.Equals('1')) check_one = true;
                 if (cmd[i].ReadFrequency.Equals('0')) check_zero = true;
             }
             // Up to 10 slots go to frequency '1' commands in round-robin order, continuing from
@@ -347,7 +347,7 @@ namespace FenviRa
             // repeat. With three frequency '1' commands the packet holds them as
             // 1,2,3,1,2,3,1,2,3,1. The flag guarantees at least one match, so the loop always
             // ends.
-            while (receivedIndex_collection.Count < 10 & chech_one) // priorita pro cteni 1s, max pocet cmd najednou je 10
+            while (receivedIndex_collection.Count < 10 & check_one) // priorita pro cteni 1s, max pocet cmd najednou je 10
             {
                 if (cmd[lastOne].ReadFrequency.Equals('1'))
                 {
