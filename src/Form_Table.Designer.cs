@@ -56,7 +56,7 @@ namespace FenviRa
             this.ShowIcon = false;
             this.Text = "Motor";
             this.Load += new System.EventHandler(this.Form_Table_Load);
-            this.LocationChanged += new System.EventHandler(this.Form_Motor_LocationChanged);
+            this.LocationChanged += new System.EventHandler(this.Form_Table_LocationChanged);
             this.Click += new System.EventHandler(this.Form_Table_Click);
             ((System.ComponentModel.ISupportInitialize)(this.dataGridView1)).EndInit();
             this.ResumeLayout(false);

@@ -273,7 +273,7 @@ namespace FenviRa
         /// <summary>
         /// Moving the form keeps it in front and tells the main form.
         /// </summary>
-        private void Form_Motor_LocationChanged(object sender, EventArgs e)
+        private void Form_Table_LocationChanged(object sender, EventArgs e)
         {
             this.BringToFront();
             Program.main.Form_Table_Moved();
