@@ -610,7 +610,6 @@ namespace FenviRa
                 // fixed.
                 dataGridView1.Rows.Add(DB_getRow(DB, i));
 
-                char tmp_row_visible = toDisplay[i][Program.main.user];
                 if (toDisplay[i][Program.main.user].Equals('N')) dataGridView_RowVisible(dataGridView1, i, false);
                 if (toDisplay[i][Program.main.user].Equals('V')) dataGridView1.Rows[i].ReadOnly = true;
 
@@ -2072,7 +2071,6 @@ namespace FenviRa
                     {
                         string label_text = "";
                         int length = 10;
-                        int j = 0;
 
                         for (int i = 0; i < length; i++)
                         {
@@ -2342,7 +2340,6 @@ namespace FenviRa
             {
                 writeEN = false;
                 writeDataEN_timer.Start();
-                int i = CurRow, j = CurCol;
                 ComboBox cb = sender as ComboBox;
                 // The selected index is sent as four hex digits; index 2 becomes "0002".
                 int index = cb.SelectedIndex;
@@ -2516,7 +2513,6 @@ namespace FenviRa
                     return;
                 }
                 int i = e.RowIndex;
-                int j = e.ColumnIndex;
 
                 switch (control[i])
                 {
@@ -2664,7 +2660,6 @@ namespace FenviRa
                     if ((dataGridView1.CurrentCell.RowIndex - k != CurRow) || (dataGridView1.CurrentCell.ColumnIndex + 1 != CurCol))
                         return;
 
-                    int i = CurRow, j = CurCol;
                     NumericUpDown nudEdit = Nud_Edit;
                     // The entered value is turned back into a raw register value. Offset is
                     // subtracted, the rest is divided by koef, and the result is truncated by the int
