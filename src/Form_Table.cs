@@ -990,7 +990,7 @@ namespace FenviRa
 
         private Image resizeImage(Image imgToResize, Size size)
         {
-            return (Image)(new Bitmap(imgToResize, size));
+            return new Bitmap(imgToResize, size);
         }
         private string[] DB_getRow(DataTable d, int row)
         {
@@ -1672,7 +1672,7 @@ namespace FenviRa
                             new Size(Convert.ToInt32(bar_value),
                             Properties.Settings.Default.Font + 8));
                 // The text always shows one decimal, whatever the row's koef.
-                dataGridView1.Rows[i].Cells[1].Value = ((float)value).ToString("F1");
+                dataGridView1.Rows[i].Cells[1].Value = value.ToString("F1");
             }
             catch
             {
