@@ -738,8 +738,8 @@ namespace FenviRa
             update_timer.Stop();
             Program.main.Timeout_disabled();
             string value = "";
-            int i = 0;
-            int j = 0;
+            int row = 0;
+            int col = 0;
 
             for (int i_db = 0; i_db < DB.Rows.Count; i_db++)
             {
@@ -758,17 +758,17 @@ namespace FenviRa
                                 switch (Program.main.zalohaReceived[i_dev].Substring(0, 2))
                                 {
                                     case "72":
-                                        j = 6;
-                                        i = i_db;
+                                        col = 6;
+                                        row = i_db;
                                         value = Program.main.zalohaReceived[i_dev].Substring(8);
                                         break;
                                     case "73":
-                                        j = 7;
-                                        i = i_db;
+                                        col = 7;
+                                        row = i_db;
                                         value = Program.main.zalohaReceived[i_dev].Substring(8);
                                         break;
                                 }
-                                addZalohaCell(i, j, value);
+                                addZalohaCell(row, col, value);
                             }
                         }
                 }
@@ -781,7 +781,7 @@ namespace FenviRa
         {
             try
             {
-                string[] values;
+                string[] choices;
                 string display_value = "";
                 float display_value_f = 0;
                 int display_value_i = 0;
@@ -803,10 +803,10 @@ namespace FenviRa
                         // For C rows the raw value is an index into the semicolon list in the
                         // hidden Text cell. An index past the end shows "??? n", with n in
                         // decimal.
-                        values = dataGridView1.Rows[row].Cells[3].Value.ToString().Split(';');
-                        if (values.Length > int.Parse(value, System.Globalization.NumberStyles.HexNumber))
+                        choices = dataGridView1.Rows[row].Cells[3].Value.ToString().Split(';');
+                        if (choices.Length > int.Parse(value, System.Globalization.NumberStyles.HexNumber))
                         {
-                            dataGridView_SetText(dataGridView1, values[int.Parse(value, System.Globalization.NumberStyles.HexNumber)], row, col);
+                            dataGridView_SetText(dataGridView1, choices[int.Parse(value, System.Globalization.NumberStyles.HexNumber)], row, col);
                         }
                         else
                         {
@@ -844,7 +844,7 @@ namespace FenviRa
                     case "X":
 
                         // X stored values are hex.
-                        int value_tmp2 = int.Parse(value, System.Globalization.NumberStyles.HexNumber);
+                        int stored_value_x = int.Parse(value, System.Globalization.NumberStyles.HexNumber);
                         if (col == 6)
                         {
                             CheckBoxCell_tov_nast[row] = new DataGridViewCheckBoxCell();
@@ -855,7 +855,7 @@ namespace FenviRa
                             // mask[row] is a decimal bit mask, and the box is ticked when any
                             // masked bit is set. Example: mask "4" and value 0x0006 give 6 & 4 =
                             // 4, ticked.
-                            if ((value_tmp2 & int.Parse(mask[row])) > 0)
+                            if ((stored_value_x & int.Parse(mask[row])) > 0)
                             {
                                 CheckBoxCell_tov_nast[row].Value = true;
                             }
@@ -871,7 +871,7 @@ namespace FenviRa
                             dataGridView1[col, row] = CheckBoxCell_zaloha[row];
                             CheckBoxCell_zaloha[row].FlatStyle = FlatStyle.Flat;
 
-                            if ((value_tmp2 & int.Parse(mask[row])) > 0)
+                            if ((stored_value_x & int.Parse(mask[row])) > 0)
                             {
                                 CheckBoxCell_zaloha[row].Value = true;
                             }
@@ -884,7 +884,7 @@ namespace FenviRa
                         break;
                     case "XG":
                         // XG stored values are hex, as for X.
-                        int value_tmp = int.Parse(value, System.Globalization.NumberStyles.HexNumber);
+                        int stored_value_xg = int.Parse(value, System.Globalization.NumberStyles.HexNumber);
 
                         if (col == 6)
                         {
@@ -893,7 +893,7 @@ namespace FenviRa
                             dataGridView1[col, row] = CheckBoxCell_tov_nast[row];
                             CheckBoxCell_tov_nast[row].FlatStyle = FlatStyle.Flat;
 
-                            if ((value_tmp & int.Parse(mask[row])) > 0)
+                            if ((stored_value_xg & int.Parse(mask[row])) > 0)
                             {
                                 CheckBoxCell_tov_nast[row].Value = true;
                             }
@@ -909,7 +909,7 @@ namespace FenviRa
                             dataGridView1[col, row] = CheckBoxCell_zaloha[row];
                             CheckBoxCell_zaloha[row].FlatStyle = FlatStyle.Flat;
 
-                            if ((value_tmp & int.Parse(mask[row])) > 0)
+                            if ((stored_value_xg & int.Parse(mask[row])) > 0)
                             {
                                 CheckBoxCell_zaloha[row].Value = true;
                             }
@@ -992,56 +992,56 @@ namespace FenviRa
         {
             return new Bitmap(imgToResize, size);
         }
-        private string[] DB_getRow(DataTable d, int row)
+        private string[] DB_getRow(DataTable table, int row)
         {
             // Returns the texts for columns 0 to 5 in the current language. Value and raw data
             // start empty, slot 5 stays null, and an unknown language leaves every slot null.
             string[] output = new string[6];
-            var arr = d.Rows[row].ItemArray.ToArray();
+            var items = table.Rows[row].ItemArray.ToArray();
 
-            string[] arr2 = new string[arr.Length];
+            string[] texts = new string[items.Length];
 
-            for (int i = 0; i < arr.Length; i++)
+            for (int i = 0; i < items.Length; i++)
             {
-                arr2[i] = arr[i].ToString();
+                texts[i] = items[i].ToString();
             }
 
             switch (Properties.Settings.Default.Language)
             {
                 case "CZ":
-                    output[0] = arr2[8];//CZ description
+                    output[0] = texts[8];//CZ description
                     output[1] = "";
-                    output[2] = arr2[9]; //CZ unit
-                    output[3] = arr2[11];//text
+                    output[2] = texts[9]; //CZ unit
+                    output[3] = texts[11];//text
                     output[4] = "";
                     break;
 
                 case "EN":
-                    output[0] = arr2[16];//EN description
+                    output[0] = texts[16];//EN description
                     output[1] = "";
-                    output[2] = arr2[17];//EN unit
-                    output[3] = arr2[18];//text
+                    output[2] = texts[17];//EN unit
+                    output[3] = texts[18];//text
                     output[4] = "";
                     break;
                 case "DE":
-                    output[0] = arr2[22];//DE description
+                    output[0] = texts[22];//DE description
                     output[1] = "";
-                    output[2] = arr2[23];//DE unit
-                    output[3] = arr2[24];//text
+                    output[2] = texts[23];//DE unit
+                    output[3] = texts[24];//text
                     output[4] = "";
                     break;
                 case "RJ":
-                    output[0] = arr2[19];//RJ description
+                    output[0] = texts[19];//RJ description
                     output[1] = "";
-                    output[2] = arr2[20];//RJ unit
-                    output[3] = arr2[21];//text
+                    output[2] = texts[20];//RJ unit
+                    output[3] = texts[21];//text
                     output[4] = "";
                     break;
                 case "PL":
-                    output[0] = arr2[25];//PL description
+                    output[0] = texts[25];//PL description
                     output[1] = "";
-                    output[2] = arr2[26];//PL unit
-                    output[3] = arr2[27];//text
+                    output[2] = texts[26];//PL unit
+                    output[3] = texts[27];//text
                     output[4] = "";
 
                     break;
