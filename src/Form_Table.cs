@@ -1214,7 +1214,7 @@ namespace FenviRa
         {
             // Chars 4 to 7 carry the dialog code, "0001" to "0004". SID and index are the first
             // two pairs of DB column 5, so that column must hold at least four chars.
-            string data_ = data.Substring(4, 4);
+            string dialogCode = data.Substring(4, 4);
             string SID = DB.Rows[i][5].ToString().Substring(0, 2);
             string index = DB.Rows[i][5].ToString().Substring(2, 2);
             DialogResult dialogResult;
@@ -1228,7 +1228,7 @@ namespace FenviRa
             else
                 this.BeginInvoke(new MethodInvoker(() =>
                 {
-                    switch (data_)
+                    switch (dialogCode)
                     {
                         case "0001":
                             {
@@ -1236,13 +1236,13 @@ namespace FenviRa
                                 // while the box is modal, and this flag stops a second prompt for
                                 // the same code. The early return skips the reset at the end,
                                 // which stays with the prompt that is still open.
-                                if (dialogOpen[int.Parse(data_)])
+                                if (dialogOpen[int.Parse(dialogCode)])
                                 {
                                     return;
                                 }
                                 else
                                 {
-                                    dialogOpen[int.Parse(data_)] = true;
+                                    dialogOpen[int.Parse(dialogCode)] = true;
                                     Program.main.Timeout_disabled();
                                     // The prompt text is entry 0 of the hidden Text cell split on
                                     // ";\r\n", without its first two chars; code n uses entry n-1.
@@ -1253,7 +1253,7 @@ namespace FenviRa
                                     {
                                         // Yes echoes the code back to the device; No writes
                                         // "0000".
-                                        Program.main.SendData_write(SID, index, data_, true);
+                                        Program.main.SendData_write(SID, index, dialogCode, true);
                                     }
                                     else
                                     {
@@ -1264,19 +1264,19 @@ namespace FenviRa
                             break;
                         case "0002":
                             {
-                                if (dialogOpen[int.Parse(data_)])
+                                if (dialogOpen[int.Parse(dialogCode)])
                                 {
                                     return;
                                 }
                                 else
                                 {
-                                    dialogOpen[int.Parse(data_)] = true;
+                                    dialogOpen[int.Parse(dialogCode)] = true;
                                     Program.main.Timeout_disabled();
                                     dialogResult = MessageBox.Show(Program.main, dataGridView1.Rows[i].Cells[3].Value.ToString().Split(new string[] { ";\r\n" }, StringSplitOptions.None)[1].Substring(2), "", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 
                                     if (dialogResult == DialogResult.Yes)
                                     {
-                                        Program.main.SendData_write(SID, index, data_, true);
+                                        Program.main.SendData_write(SID, index, dialogCode, true);
                                     }
                                     else
                                     {
@@ -1287,19 +1287,19 @@ namespace FenviRa
                             break;
                         case "0003":
                             {
-                                if (dialogOpen[int.Parse(data_)])
+                                if (dialogOpen[int.Parse(dialogCode)])
                                 {
                                     return;
                                 }
                                 else
                                 {
-                                    dialogOpen[int.Parse(data_)] = true;
+                                    dialogOpen[int.Parse(dialogCode)] = true;
                                     Program.main.Timeout_disabled();
                                     dialogResult = MessageBox.Show(Program.main, dataGridView1.Rows[i].Cells[3].Value.ToString().Split(new string[] { ";\r\n" }, StringSplitOptions.None)[2].Substring(2), "", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 
                                     if (dialogResult == DialogResult.Yes)
                                     {
-                                        Program.main.SendData_write(SID, index, data_, true);
+                                        Program.main.SendData_write(SID, index, dialogCode, true);
                                     }
                                     else
                                     {
@@ -1310,19 +1310,19 @@ namespace FenviRa
                             break;
                         case "0004":
                             {
-                                if (dialogOpen[int.Parse(data_)])
+                                if (dialogOpen[int.Parse(dialogCode)])
                                 {
                                     return;
                                 }
                                 else
                                 {
-                                    dialogOpen[int.Parse(data_)] = true;
+                                    dialogOpen[int.Parse(dialogCode)] = true;
                                     Program.main.Timeout_disabled();
                                     dialogResult = MessageBox.Show(Program.main, dataGridView1.Rows[i].Cells[3].Value.ToString().Split(new string[] { ";\r\n" }, StringSplitOptions.None)[3].Substring(2), "", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 
                                     if (dialogResult == DialogResult.Yes)
                                     {
-                                        Program.main.SendData_write(SID, index, data_, true);
+                                        Program.main.SendData_write(SID, index, dialogCode, true);
                                     }
                                     else
                                     {
@@ -1340,7 +1340,7 @@ namespace FenviRa
                     dialogDelay++;
                     // The guard is cleared and the timeout restored only after the box has closed
                     // and the answer was sent.
-                    dialogOpen[int.Parse(data_)] = false;
+                    dialogOpen[int.Parse(dialogCode)] = false;
                     Program.main.Timeout_enabled();
 
                 }));
@@ -1846,8 +1846,8 @@ namespace FenviRa
                 // waits until it is done. Errors such as an out-of-range row are swallowed.
                 if (dgv.InvokeRequired)
                 {
-                    SetDataGridViewCallback d = new SetDataGridViewCallback(dataGridView_SetText);
-                    Invoke(d, new object[] { dgv, text, row, column });
+                    SetDataGridViewCallback callback = new SetDataGridViewCallback(dataGridView_SetText);
+                    Invoke(callback, new object[] { dgv, text, row, column });
                 }
                 else
                 {
@@ -1868,8 +1868,8 @@ namespace FenviRa
                 // Marshalled to the UI thread in the same way as dataGridView_SetText.
                 if (dgv.InvokeRequired)
                 {
-                    DataGridViewRowVisibleCallback d = new DataGridViewRowVisibleCallback(dataGridView_RowVisible);
-                    Invoke(d, new object[] { dgv, row, state });
+                    DataGridViewRowVisibleCallback callback = new DataGridViewRowVisibleCallback(dataGridView_RowVisible);
+                    Invoke(callback, new object[] { dgv, row, state });
                 }
                 else
                 {
@@ -2104,17 +2104,17 @@ namespace FenviRa
         private string repairString(string input)
         {
             string output = "";
-            int c;
-            char tmp;
+            int code;
+            char ch;
             for (int i = 0; i < input.Length; i++)
             {
-                tmp = input[i];
-                c = ((int)tmp);
+                ch = input[i];
+                code = ((int)ch);
                 // Codes 32 to 127 pass through unchanged. Czech letters with diacritics lose them,
                 // and anything else becomes '?'.
-                if (c < 32 || c > 127)
+                if (code < 32 || code > 127)
                 {
-                    switch (tmp)
+                    switch (ch)
                     {
                         case 'ě':
                             output += "e";
@@ -2213,7 +2213,7 @@ namespace FenviRa
                 }
                 else
                 {
-                    output += tmp.ToString();
+                    output += ch.ToString();
                 }
             }
             return output;
