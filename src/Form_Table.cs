@@ -2361,7 +2361,7 @@ namespace FenviRa
                 int y = e.Y;
                 int width = dataGridView1.Columns[j].Width;
                 int height = dataGridView1.Rows[i].Height;
-                bool checkBool = false;
+                bool boxHit = false;
                 int size = 16;
 
                 if (j == 1 && toDisplay[i][Program.main.user].Equals('E'))
@@ -2373,9 +2373,9 @@ namespace FenviRa
                             // height 26 accept x from 43 to 57 and y from 6 to 20.
                             if ((width - size) / 2 < x && width - (width - size) / 2 > x)
                             {
-                                if ((height - size) / 2 < y && height - (height - size) / 2 > y) checkBool = true;
+                                if ((height - size) / 2 < y && height - (height - size) / 2 > y) boxHit = true;
                             }
-                            if (checkBool && CheckBoxEnabled[i])
+                            if (boxHit && CheckBoxEnabled[i])
                             {
                                 // The first click after entering the cell does not block incoming
                                 // updates; later clicks do.
@@ -2396,8 +2396,8 @@ namespace FenviRa
                             }
                             break;
                         case "XG":
-                            if ((width - size) / 2 < x && width - (width - size) / 2 > x) if ((height - size) / 2 < y && height - (height - size) / 2 > y) checkBool = true;
-                            if (checkBool && CheckBoxEnabled[dataGridView1.CurrentCell.RowIndex])
+                            if ((width - size) / 2 < x && width - (width - size) / 2 > x) if ((height - size) / 2 < y && height - (height - size) / 2 > y) boxHit = true;
+                            if (boxHit && CheckBoxEnabled[dataGridView1.CurrentCell.RowIndex])
                             {
                                 writeEN = false;
 
@@ -2417,8 +2417,8 @@ namespace FenviRa
                         case "G":
                             // The G box sits at the right edge, so only the last 16 px of the
                             // width count.
-                            if ((width - size) < x) if ((height - size) / 2 < y && height - (height - size) / 2 > y) checkBool = true;
-                            if (checkBool)
+                            if ((width - size) < x) if ((height - size) / 2 < y && height - (height - size) / 2 > y) boxHit = true;
+                            if (boxHit)
                             {
                                 writeEN = false;
 
@@ -2454,28 +2454,28 @@ namespace FenviRa
                             break;
 
                         case "A":
-                            TextBox textBox1 = (TextBox)dataGridView1.EditingControl;
-                            if (textBox1 != null)
+                            TextBox textBox = (TextBox)dataGridView1.EditingControl;
+                            if (textBox != null)
                             {
 
-                                int TextWidth = TextRenderer.MeasureText(textBox1.Text, dataGridView1.Font).Width;
+                                int TextWidth = TextRenderer.MeasureText(textBox.Text, dataGridView1.Font).Width;
                                 int midCellX = 0;
 
                                 // The caret index is the number of chars whose midpoint lies left
                                 // of the click, with the text measured as centred in the cell.
-                                for (int ix = 0; ix < textBox1.Text.Length; ix++)
+                                for (int ix = 0; ix < textBox.Text.Length; ix++)
                                 {
-                                    int widthToPosition = TextRenderer.MeasureText(textBox1.Text.Substring(0, ix + 1), this.Font).Width; //current width to position
-                                    int charWidth = TextRenderer.MeasureText(textBox1.Text[ix].ToString(), this.Font).Width / 2; //middle of current letter width
+                                    int widthToPosition = TextRenderer.MeasureText(textBox.Text.Substring(0, ix + 1), this.Font).Width; //current width to position
+                                    int charWidth = TextRenderer.MeasureText(textBox.Text[ix].ToString(), this.Font).Width / 2; //middle of current letter width
                                     double curentCellX = dataGridView1.CurrentCell.Size.Width / 2 - TextWidth / 2 + widthToPosition - charWidth;
                                     if (curentCellX > e.X) break;
                                     midCellX = ix + 1;
                                 }
                                 CursorStartPosition = midCellX;
-                                textBox1.SelectionStart = midCellX;
+                                textBox.SelectionStart = midCellX;
                                 // This always yields a zero-length selection, placing only the
                                 // caret.
-                                textBox1.SelectionLength = Math.Min(0, textBox1.Text.Length - textBox1.SelectionStart);
+                                textBox.SelectionLength = Math.Min(0, textBox.Text.Length - textBox.SelectionStart);
 
 
                             }
@@ -2524,31 +2524,31 @@ namespace FenviRa
                             doubleClick = false;
                             break;
                         }
-                        TextBox textBox1 = (TextBox)dataGridView1.EditingControl;
-                        if (textBox1 != null)
+                        TextBox textBox = (TextBox)dataGridView1.EditingControl;
+                        if (textBox != null)
                         {
 
-                            int TextWidth = TextRenderer.MeasureText(textBox1.Text, dataGridView1.Font).Width;
+                            int TextWidth = TextRenderer.MeasureText(textBox.Text, dataGridView1.Font).Width;
                             int midCellX = 0;
 
-                            for (int ix = 0; ix < textBox1.Text.Length; ix++)
+                            for (int ix = 0; ix < textBox.Text.Length; ix++)
                             {
-                                int widthToPosition = TextRenderer.MeasureText(textBox1.Text.Substring(0, ix + 1), this.Font).Width; //current width to position
-                                int charWidth = TextRenderer.MeasureText(textBox1.Text[ix].ToString(), this.Font).Width / 2; //middle of current letter width
+                                int widthToPosition = TextRenderer.MeasureText(textBox.Text.Substring(0, ix + 1), this.Font).Width; //current width to position
+                                int charWidth = TextRenderer.MeasureText(textBox.Text[ix].ToString(), this.Font).Width / 2; //middle of current letter width
                                 double curentCellX = dataGridView1.CurrentCell.Size.Width / 2 - TextWidth / 2 + widthToPosition - charWidth;
                                 if (curentCellX > e.X) break;
                                 midCellX = ix + 1;
                             }
-                            textBox1.Select(midCellX, 0);
+                            textBox.Select(midCellX, 0);
                             // Selects from the press position to the release position, in either
                             // direction.
                             if (CursorStartPosition > midCellX)
                             {
-                                textBox1.Select(midCellX, CursorStartPosition - midCellX);
+                                textBox.Select(midCellX, CursorStartPosition - midCellX);
                             }
                             else
                             {
-                                textBox1.Select(CursorStartPosition, midCellX - CursorStartPosition);
+                                textBox.Select(CursorStartPosition, midCellX - CursorStartPosition);
                             }
                         }
                         break;
@@ -2568,13 +2568,13 @@ namespace FenviRa
             switch (control[CurRow])
             {
                 case "A":
-                    TextBox textBox1 = (TextBox)dataGridView1.EditingControl;
-                    if (textBox1 != null)
+                    TextBox textBox = (TextBox)dataGridView1.EditingControl;
+                    if (textBox != null)
                     {
                         // Flags the double-click so the following mouse-up keeps the full
                         // selection.
                         doubleClick = true;
-                        textBox1.Select(0, textBox1.Text.Length);
+                        textBox.Select(0, textBox.Text.Length);
                     }
                     break;
                 default:
