@@ -2711,31 +2711,31 @@ namespace FenviRa
                 if (control[CurRow].Equals("S"))
                 {
 
-                    // currentRowIndex holds the column index and currentColumnIndex holds the row
-                    // index.
-                    int currentRowIndex = dataGridView1.CurrentCell.ColumnIndex;
-                    int currentColumnIndex = dataGridView1.CurrentCell.RowIndex;
-                    int tempColumnIndex = currentColumnIndex;
+                    // columnIndex and rowIndex are the current cell's column and row; only
+                    // columnIndex changes below.
+                    int columnIndex = dataGridView1.CurrentCell.ColumnIndex;
+                    int rowIndex = dataGridView1.CurrentCell.RowIndex;
+                    int startRowIndex = rowIndex;
                     // Enter on an S row is handled here and returns true, so the grid's own Enter
                     // handling, which moves down a row, never runs. From the Value column the
                     // current cell steps left to the first visible cell.
                     if ((keyData == Keys.Enter || keyData == Keys.Return))
                     {
-                        if (currentRowIndex == dataGridView1.Columns.Count - 1)
+                        if (columnIndex == dataGridView1.Columns.Count - 1)
                         {
                             if (notlastColumn)
                             {
-                                dataGridView1.CurrentCell = dataGridView1.Rows[tempColumnIndex].Cells[0];
+                                dataGridView1.CurrentCell = dataGridView1.Rows[startRowIndex].Cells[0];
 
                             }
                             // From the last column, Enter moves to column 0 of the next row.
-                            dataGridView1.CurrentCell = dataGridView1[0, currentColumnIndex + 1];
+                            dataGridView1.CurrentCell = dataGridView1[0, rowIndex + 1];
                         }
                         else
                         {
-                            do { currentRowIndex--; } while (!dataGridView1[currentRowIndex, currentColumnIndex].Visible);
+                            do { columnIndex--; } while (!dataGridView1[columnIndex, rowIndex].Visible);
 
-                            dataGridView1.CurrentCell = dataGridView1[currentRowIndex, currentColumnIndex];
+                            dataGridView1.CurrentCell = dataGridView1[columnIndex, rowIndex];
                         }
                         return true;
                     }
