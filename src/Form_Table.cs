@@ -17,7 +17,7 @@ namespace FenviRa
         DataGridViewComboBoxCell[] ComboBoxCell = new DataGridViewComboBoxCell[120];
         DataGridViewCheckBoxCell[] CheckBoxCell = new DataGridViewCheckBoxCell[120];
         DataGridViewButtonCell[] ButtonCell = new DataGridViewButtonCell[120];
-        TextAndImageCell[] BinCell = new TextAndImageCell[120];
+        TextAndImageCell[] ProgressBarCell = new TextAndImageCell[120];
         NumericUpDownCell[] NumCell = new NumericUpDownCell[120];
         TextAndLabelCell[] LabelCell = new TextAndLabelCell[120];
         CheckBoxAndImageCell[] checkBoxAndImage = new CheckBoxAndImageCell[120];
@@ -1614,10 +1614,10 @@ namespace FenviRa
         {
             try
             {
-                if (BinCell[i] == null)
+                if (ProgressBarCell[i] == null)
                 {
-                    BinCell[i] = new TextAndImageCell();
-                    dataGridView1[1, i] = BinCell[i];
+                    ProgressBarCell[i] = new TextAndImageCell();
+                    dataGridView1[1, i] = ProgressBarCell[i];
                     dataGridView1[1, i].Style.Alignment = DataGridViewContentAlignment.MiddleRight;
                 }
                 switch (data.Substring(0, 4))
