@@ -782,7 +782,6 @@ namespace FenviRa
             try
             {
                 string[] choices;
-                string display_value = "";
                 float display_value_f = 0;
                 int display_value_i = 0;
                 // Stored-value cells are always read-only. A parse failure anywhere below is
