@@ -69,8 +69,8 @@ namespace FenviRa
             loading = true;
             try
             {
-                decimal d = Math.Round(Convert.ToDecimal(value), DecimalPlaces);
-                Value = Math.Max(Minimum, Math.Min(Maximum, d));
+                decimal rounded = Math.Round(Convert.ToDecimal(value), DecimalPlaces);
+                Value = Math.Max(Minimum, Math.Min(Maximum, rounded));
             }
             catch (Exception)
             {
@@ -107,8 +107,8 @@ namespace FenviRa
             get { return GetEditingControlFormattedValue(DataGridViewDataErrorContexts.Formatting); }
             set
             {
-                decimal d;
-                if (value != null && decimal.TryParse(value.ToString(), out d)) SetValue(d);
+                decimal parsed;
+                if (value != null && decimal.TryParse(value.ToString(), out parsed)) SetValue(parsed);
             }
         }
 
