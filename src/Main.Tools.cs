@@ -724,7 +724,7 @@ namespace FenviRa
 
                 // The offset grows with activeWindow on both axes, so each new window is placed
                 // one step further down and right than the last.
-                Form_SetLocation(Form_table[i], new Point(WRITE_MAX_MESSAGE_COUNT * (activeWindow + 1), WRITE_MAX_MESSAGE_COUNT * (activeWindow + 1)));
+                Form_SetLocation(Form_table[i], new Point(30 * (activeWindow + 1), 30 * (activeWindow + 1)));
 
                 TabControl_sendToBack(tabControl_Containter);
                 Form_bringToFront(Form_table[i]);

@@ -778,7 +778,7 @@ namespace FenviRa
 
                     // Ajistí že nebude mít stejnou souřadnici jako záložky
                     if (Form_table[i].Location.Y == 0)
-                        Form_table[i].Location = new Point(WRITE_MAX_MESSAGE_COUNT, WRITE_MAX_MESSAGE_COUNT);
+                        Form_table[i].Location = new Point(30, 30);
 
                     tabControl_Containter.SendToBack();
                 }
@@ -895,7 +895,7 @@ namespace FenviRa
 
                     // Ajistí že nebude mít stejnou souřadnici jako záložky
                     if (Form_table[i].Location.Y == 0)  
-                        Form_table[i].Location = new Point(WRITE_MAX_MESSAGE_COUNT, WRITE_MAX_MESSAGE_COUNT);                 
+                        Form_table[i].Location = new Point(30, 30);                 
 
                     tabControl_Containter.SendToBack();
                 }
@@ -1040,7 +1040,7 @@ namespace FenviRa
 
                     // Ajistí že nebude mít stejnou souřadnici jako záložky
                     if (Form_table[i].Location.Y == 0)
-                        Form_table[i].Location = new Point(WRITE_MAX_MESSAGE_COUNT, WRITE_MAX_MESSAGE_COUNT);
+                        Form_table[i].Location = new Point(30, 30);
 
                     tabControl_Containter.SendToBack();
                 }
@@ -1052,17 +1052,16 @@ namespace FenviRa
                 tabControl_Containter.TabPages.Remove(tabControl_Containter.SelectedTab);
 
             //-------------------------------------------------------------------
-            int l = WRITE_MAX_MESSAGE_COUNT;
+            int l = 30;
             for (int i = 0; i < Form_table.Length; i++)
             {
                 if (Form_table[i] != null && Form_table[i].FormBorderStyle != FormBorderStyle.None)
                 {
-                    // Every window gets 400×500 and steps diagonally by WRITE_MAX_MESSAGE_COUNT
-                    // pixels. The first one is placed at (WRITE_MAX_MESSAGE_COUNT,
-                    // WRITE_MAX_MESSAGE_COUNT), the second at twice that, and so on.
+                    // Every window gets 400×500 and steps diagonally by 30 pixels. The first one
+                    // is placed at (30, 30), the second at twice that, and so on.
                     Form_table[i].Size = new Size(400, 500);
                     Form_table[i].Location = new Point(l, l);
-                    l += WRITE_MAX_MESSAGE_COUNT;
+                    l += 30;
                     Form_table[i].BringToFront();
                 }
             }

@@ -110,10 +110,9 @@ namespace FenviRa
                             else
                             {
                                 Form_table[i].Size      = new Size(400, 500);
-                                // Floating windows cascade: each new one is offset by
-                                // WRITE_MAX_MESSAGE_COUNT times (activeWindow + 1) pixels on both
-                                // axes.
-                                Form_table[i].Location = new Point(WRITE_MAX_MESSAGE_COUNT * (activeWindow+1), WRITE_MAX_MESSAGE_COUNT * (activeWindow + 1));
+                                // Floating windows cascade: each new one is offset by 30 times
+                                // (activeWindow + 1) pixels on both axes.
+                                Form_table[i].Location = new Point(30 * (activeWindow+1), 30 * (activeWindow + 1));
                                 tabControl_Containter.SendToBack();
                                 Form_table[i].BringToFront();
                             }                                                                                    
